@@ -1,0 +1,11 @@
+using TelneVia.Common.Commands;
+
+namespace TelneVia.Ens160Dashboard.ViewModels.Interfaces
+{
+	public interface IAboutWindowViewModel
+	{
+		DelegateCommand OpenLicenseAgreementCommand { get; }
+
+		DelegateCommand<string> OpenWebLinkCommand { get; }
+	}
+}

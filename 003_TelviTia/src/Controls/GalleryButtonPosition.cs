@@ -1,0 +1,8 @@
+namespace TelviTia.Controls
+{
+    public enum GalleryButtonPosition
+    {
+        OnTop,
+        Beside
+    }
+}

@@ -1,0 +1,4 @@
+namespace TelviTia.Shepherd.Logging
+{
+    public delegate void LogEventHandler(object sender, LogEventArgs e);
+}

@@ -1,0 +1,106 @@
+using TelviTia.Shepherd.Logging;
+using TelviTia.Shepherd.Config;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Mail;
+using System.Text;
+
+namespace TelviTia.Web
+{
+    public class AsyncEmailerInlineAttachment
+    {
+        public SendCompletedEventHandler EmailSent;
+        public EventHandler SendFailed;
+        public object CustomData;
+
+        public void sendEmail(string toEmail, string subject, string text, List<string> attachments = null)
+        {
+            sendEmail(Settings.SmtpHost, Settings.SmtpPort, Settings.SmtpUser, Settings.SmtpPass, Settings.SmtpUseSsl, Settings.FromEmail, Settings.FromName, toEmail, subject, text, attachments, Settings.BccEmail);
+        }
+
+        public void sendEmail(string smtpHost, int smtpPort, string user, string pass, bool ssl, string fromEmail, string fromName, string toEmail, string subject, string text, List<string> attachments = null, string bccEmail = "")
+        {
+            BackgroundWorker emailBackgorudWorkerThread = new BackgroundWorker();
+            emailBackgorudWorkerThread.DoWork += (s, args) =>
+            {
+                try
+                {
+                    SmtpClient smtpclient = new SmtpClient();
+                    smtpclient.Host = smtpHost;
+                    smtpclient.Port = smtpPort;
+                    smtpclient.EnableSsl = ssl;
+                    smtpclient.UseDefaultCredentials = false;
+                    smtpclient.Credentials = new NetworkCredential(user, pass);
+                    smtpclient.DeliveryMethod = SmtpDeliveryMethod.Network;
+
+                    MailAddress from = new MailAddress(fromEmail, fromName, Encoding.UTF8);
+                    MailAddress to = new MailAddress(toEmail);
+
+                    MailMessage email = new MailMessage(from, to);
+
+                    if(!string.IsNullOrEmpty(bccEmail))
+                    {
+                        email.Bcc.Add(bccEmail);
+                    }
+
+                    email.BodyEncoding = Encoding.UTF8;
+                    email.IsBodyHtml = true;
+
+                    if (attachments != null)
+                    {
+                        AlternateView htmlView = AlternateView.CreateAlternateViewFromString(text, null, "text/html");
+
+                        foreach (string file in attachments)
+                        {
+                            LinkedResource image = new LinkedResource(file);
+                            string mimeType = System.Web.MimeMapping.GetMimeMapping(Path.GetFileName(file));
+                            image.ContentType = new System.Net.Mime.ContentType(mimeType);
+                            image.ContentId = Path.GetFileNameWithoutExtension(file);
+                            htmlView.LinkedResources.Add(image);
+                        }
+
+                        email.AlternateViews.Add(htmlView);
+                    }
+                    else
+                    {
+                        email.Body = text;
+                    }
+
+                    email.Subject = subject;
+                    email.SubjectEncoding = Encoding.UTF8;
+
+                    if (EmailSent != null)
+                        smtpclient.SendCompleted += EmailSent;
+
+                    try
+                    {
+                        smtpclient.Send(email);
+                    }
+                    catch (Exception se)
+                    {
+                        Log.Exception(se);
+
+                        if (SendFailed != null)
+                            SendFailed(null, new EventArgs());
+                    }
+                }
+                catch (Exception e)
+                {
+                    Log.Exception(e);
+                }
+            };
+            emailBackgorudWorkerThread.RunWorkerCompleted += (s, args) =>
+            {
+                if(args.Error != null)
+                {
+                }
+            };
+
+            emailBackgorudWorkerThread.RunWorkerAsync();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelviTia.Web
+{
+    public interface IWebSocketMessage<T, U>
+    {
+        string action { get; set; }
+        T data { get; set; }
+        U custom { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelneVia.Ens21xDashboard.Models
+{
+    public enum AbscissaType
+    {
+        SampleCount,
+
+        DateTime
+    }
+}

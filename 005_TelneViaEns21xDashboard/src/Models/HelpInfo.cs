@@ -1,0 +1,25 @@
+using TelviTia.Data;
+
+
+namespace TelneVia.Ens21xDashboard.Models
+{
+    public class HelpInfo
+        : BindableBase
+    {
+        private bool showHelp;
+        private string text;
+
+
+        public bool ShowHelp
+        {
+            get { return showHelp; }
+            set { SetProperty(ref showHelp, value); }
+        }
+
+        public string Text
+        {
+            get { return text; }
+            set { SetProperty(ref text, value); }
+        }
+    }
+}

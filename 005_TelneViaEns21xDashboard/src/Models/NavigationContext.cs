@@ -1,0 +1,17 @@
+namespace TelneVia.Ens21xDashboard.Models
+{
+    public enum NavigationContext
+    {
+        Dashboard
+        ,
+        Test
+        ,
+        Graphs
+        ,
+        OperatingMode
+        ,
+        LoggingSettings
+        ,
+        System
+    }
+}

@@ -1,0 +1,10 @@
+using TelneVia.Ens21xDashboard.Models;
+
+
+namespace TelneVia.Ens21xDashboard.Services.Interfaces
+{
+    public interface IHelpService
+    {
+        HelpInfo GetHelpInfo();
+    }
+}
