@@ -772,7 +772,7 @@ namespace TelviTia.Controls
                 Grid.SetColumnSpan(page_canvas, 1);
             }
 
-            if (NavigationButtonPosition == GalleryButtonPosition.AlignGallery)
+            if (NavigationButtonPosition == GalleryButtonPosition.OnTop)
             {
                 Grid.SetColumn(page_canvas, 0);
                 Grid.SetColumnSpan(page_canvas, 3);
@@ -785,7 +785,7 @@ namespace TelviTia.Controls
                 Grid.SetRowSpan(page_canvas, 1);
             }
 
-            if (RadioButtonPosition == GalleryButtonPosition.AlignGallery)
+            if (RadioButtonPosition == GalleryButtonPosition.OnTop)
             {
                 Grid.SetRowSpan(prev_button, 2);
                 Grid.SetRowSpan(next_button, 2);

@@ -1,4 +1,4 @@
-using TelviTia.Data.Json;
+using TelviTia.min.Data;
 using TelviTia.Shepherd.Logging;
 using System;
 using System.Net.WebSockets;

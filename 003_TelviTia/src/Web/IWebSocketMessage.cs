@@ -6,4 +6,6 @@ namespace TelviTia.Web
         T data { get; set; }
         U custom { get; set; }
     }
+    public interface IWebSocketMessage<T> : IWebSocketMessage<T, object> { }
+    public interface IWebSocketMessage : IWebSocketMessage<object> { }
 }
