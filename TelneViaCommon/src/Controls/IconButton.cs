@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace TelneVia.Common.Controls
+{
+	public class IconButton : Button
+	{
+	}
+}

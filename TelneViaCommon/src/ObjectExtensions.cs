@@ -1,0 +1,7 @@
+namespace TelneVia.Common
+{
+	public static class ObjectExtensions
+	{
+		public static bool IsNotNull(this object value) => value != null;
+	}
+}

@@ -1,0 +1,8 @@
+using TelneVia.Common.Services.Interfaces;
+
+namespace TelneVia.Common.Services
+{
+	public class FileSystemService : IFileSystemService
+	{
+	}
+}

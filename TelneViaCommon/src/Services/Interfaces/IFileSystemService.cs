@@ -1,0 +1,6 @@
+namespace TelneVia.Common.Services.Interfaces
+{
+	public interface IFileSystemService
+	{
+	}
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TelneVia.Common.Commands;
+using TelneVia.Common.Converters;
+using TelneVia.Common.Services;
+using Xunit;
+
+namespace TelneVia.Tests
+{
+    public class CommonTests
+    {
+        [Fact]
+        public void CommandsFollowTheirPredicateAndTakeNullAsDefault()
+        {
+            bool enabled = false;
+            int runs = 0, raised = 0;
+            var command = new DelegateCommand(() => runs++, () => enabled);
+            command.CanExecuteChanged += (s, e) => raised++;
+            Assert.False(command.CanExecute(null));
+            enabled = true;
+            command.RaiseCanExecuteChangedDispatched();
+            Assert.True(command.CanExecute());
+            command.Execute(null);
+            Assert.Equal(1, runs);
+            Assert.Equal(1, raised);
+            Assert.True(new DelegateCommand(() => { }).CanExecute());
+
+            var given = new List<DayOfWeek>();
+            var typed = new DelegateCommand<DayOfWeek>(given.Add, day => day != DayOfWeek.Sunday);
+            Assert.False(typed.CanExecute(null));
+            Assert.True(typed.CanExecute("Monday"));
+            typed.Execute(null);
+            typed.Execute(DayOfWeek.Friday);
+            Assert.Equal(new[] { DayOfWeek.Sunday, DayOfWeek.Friday }, given.ToArray());
+        }
+
+        [Fact]
+        public void AssemblyInfoServiceReadsTheEntryAssembly()
+        {
+            var service = new AssemblyInfoService();
+            var entry = Assembly.GetEntryAssembly();
+            string title = entry.GetCustomAttribute<AssemblyTitleAttribute>().Title;
+            Assert.Equal(title, service.GetEntryAssemblyTitle());
+            Assert.Equal(FileVersionInfo.GetVersionInfo(entry.Location).FileVersion, service.GetEntryAssemblyFileVersionInfo().FileVersion);
+            Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), title), service.GetLocalStoragePath());
+        }
+
+        [Fact]
+        public void EnumConverterListsBoxedValues()
+        {
+            var items = new EnumToItemsSourceConverter().Convert(typeof(DayOfWeek), null, null, null) as IEnumerable<object>;
+            Assert.Equal(Enum.GetValues(typeof(DayOfWeek)).Cast<object>(), items);
+            Assert.Equal(7, (new EnumToItemsSourceConverter().Convert(DayOfWeek.Monday, null, null, null) as IEnumerable<object>).Count());
+            Assert.Null(new EnumToItemsSourceConverter().Convert("text", null, null, null));
+        }
+    }
+}
