@@ -66,6 +66,7 @@ namespace TelneVia.Tests
             Assert.Equal(apc1.UniqueDeviceId.ToString("X"), apc1.Serial);
 
             apc1.Logger.FolderPath = TelviTiaMinTests.TempFolder();
+            apc1.Logger.Interval = 0;
             int newData = 0;
             apc1.NewData += () => newData++;
             Assert.Equal(1000, apc1.StartMeasurement());
@@ -86,6 +87,7 @@ namespace TelneVia.Tests
             var lines = File.ReadAllLines(apc1.Logger.CurrentFilePath);
             Assert.StartsWith("# DATE=", lines[0]);
             Assert.Contains(lines, l => l.StartsWith("Timestamp [Unix];"));
+            Assert.Equal(3, lines.Count(l => !l.StartsWith("#")));
             Assert.Equal(26, lines[lines.Length - 1].Split(';').Length);
         }
 

@@ -11,6 +11,7 @@ namespace TelneVia.Apc1Dashboard.Services
 	{
 		private static readonly List<SeriesBuffer<double>> dataBuffers = new List<SeriesBuffer<double>>();
 		private const string singleDecimalFormat = "#,##0.0";
+		private const string integerFormat = "#,##0";
 
 		public event EventHandler DataBuffersChanged;
 
@@ -43,11 +44,11 @@ namespace TelneVia.Apc1Dashboard.Services
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeNumParticles10, deviceInterface,
 					"NoParticles_10", BufferSize));
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeTemperatureRaw, deviceInterface,
-					"T_raw", BufferSize, false, false, displayFormat: singleDecimalFormat));
+					"T_raw", BufferSize, false, false, format: singleDecimalFormat));
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeRelativeHumidityRaw, deviceInterface,
 					"RH_raw", BufferSize, false, false));
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeTemperatureComp, deviceInterface,
-					"T_comp", BufferSize, false, false, displayFormat: singleDecimalFormat));
+					"T_comp", BufferSize, false, false, format: singleDecimalFormat));
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeRelativeHumidityComp, deviceInterface,
 					"RH_comp", BufferSize,
 					false, false));
@@ -63,13 +64,13 @@ namespace TelneVia.Apc1Dashboard.Services
 					"AqiValue", BufferSize, false));
 
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeRs1, deviceInterface,
-					"RS1", BufferSize, multiplier: 0.001, integerOutput: true));
+					"RS1", BufferSize, factor: 0.001, format: integerFormat));
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeRs2, deviceInterface,
-					"RS2", BufferSize, multiplier: 0.001, integerOutput: true));
+					"RS2", BufferSize, factor: 0.001, format: integerFormat));
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeRs3, deviceInterface,
-					"RS3", BufferSize, multiplier: 0.001, integerOutput: true));
+					"RS3", BufferSize, factor: 0.001, format: integerFormat));
 				dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeRs4, deviceInterface,
-					"RS4", BufferSize, multiplier: 0.001, integerOutput: true));
+					"RS4", BufferSize, factor: 0.001, format: integerFormat));
 				DataBuffersChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}

@@ -6,7 +6,6 @@ using System.Windows.Threading;
 
 using TelviTia.min.Data;
 using TelviTia.Shepherd.Logging;
-using TelviTia.Shepherd.Logging.Interfaces;
 
 using TelneVia.Apc1Dashboard.Models;
 using TelneVia.Apc1Dashboard.Services.Interfaces;
@@ -124,6 +123,7 @@ namespace TelneVia.Apc1Dashboard.Services
                 }
                 DataCacheService.ClearDataBuffers();
                 DataCacheService.InitializeDataBuffers(DeviceInterface);
+                DataCacheService.StartCapturingAll();
                 RestoreDeviceDefaults();
 
                 DeviceInterface.NewData += DeviceInterface_NewData;

@@ -301,9 +301,9 @@ namespace TelneVia.Apc1Dashboard.ViewModels
             if (DeviceInterface != null && DeviceInterface.OpMode != opMode)
             {
                 DeviceInterface.SetOperatingMode(opMode, false);
-                // The stop request comes after the device is switched OFF, so any running
+                // The stop request comes after the device is switched to IDLE, so any running
                 // measurement ends and IsMeasuring updates through MeasurementStateChanged.
-                if (opMode == Apc1.OperatingMode.OFF)
+                if (opMode == Apc1.OperatingMode.IDLE)
                 {
                     DeviceService.StopMeasurement();
                 }

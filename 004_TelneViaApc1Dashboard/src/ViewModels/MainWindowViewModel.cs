@@ -1,10 +1,6 @@
 using TelviTia.min.Data;
 using TelviTia.Shepherd.Config;
 using TelviTia.Shepherd.Logging;
-using TelneVia.Apc1;
-using TelneVia.Apc1.Commands;
-using TelneVia.Apc1.Definitions;
-using TelneVia.Apc1.Extensions;
 using TelneVia.Apc1Dashboard.Localization;
 using TelneVia.Apc1Dashboard.Models;
 using TelneVia.Apc1Dashboard.Services.Interfaces;
@@ -12,7 +8,6 @@ using TelneVia.Apc1Dashboard.ViewModels.Interfaces;
 using TelneVia.Apc1Dashboard.Views.Windows;
 using TelneVia.Common;
 using TelneVia.Common.Commands;
-using TelneVia.Common.Data;
 using TelneVia.Common.Services.Interfaces;
 using System;
 using System.Collections.Generic;

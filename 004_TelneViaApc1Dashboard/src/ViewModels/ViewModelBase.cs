@@ -1,8 +1,7 @@
-using TelviTia.Data;
+using TelviTia.min.Data;
 using TelneVia.Apc1Dashboard.Models;
 using TelneVia.Apc1Dashboard.Services.Interfaces;
 using TelneVia.Common.Commands;
-using TelneVia.Common.Extensions;
 using TelneVia.Common.Services.Interfaces;
 
 namespace TelneVia.Apc1Dashboard.ViewModels
