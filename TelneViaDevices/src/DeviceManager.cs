@@ -22,9 +22,12 @@ namespace TelneVia.Devices
 
         public bool AutoRemoveZombies { get; set; }
 
+        /// <summary>
+        /// The first poll comes after one interval, so whoever subscribes to Devices right after
+        /// creating the manager hears of every device found.
+        /// </summary>
         protected DeviceManager()
         {
-            Poll();
             pollingTimer = new Timer(s => Poll(), null, PollingInterval, PollingInterval);
         }
 

@@ -20,6 +20,9 @@ namespace TelneVia.Devices
         private static readonly Dictionary<string, Func<SimulatedSensor>> kinds = new Dictionary<string, Func<SimulatedSensor>>
         {
             { "APC1", () => new SimulatedApc1() },
+            { "ENS210", () => new SimulatedEns21x() },
+            { "ENS220", () => new SimulatedEns220() },
+            { "ENS160", () => new SimulatedEns160() },
         };
         private static readonly Dictionary<string, SimulatedSensor> sensors = new Dictionary<string, SimulatedSensor>();
 

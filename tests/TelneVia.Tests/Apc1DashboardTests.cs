@@ -18,6 +18,7 @@ namespace TelneVia.Tests
         [Fact]
         public void DeviceServiceSelectsMeasuresFillsBuffersAndLogs()
         {
+            var devices = Apc1.SharedDeviceManager.Devices;
             Simulated.Plug("APC1");
             // The services as the App registers them; its view models and windows need
             // PresentationFramework, which Mono lacks.
@@ -32,7 +33,7 @@ namespace TelneVia.Tests
             service.Initialize();
 
             var apc1 = service.GetDeviceInterface();
-            Assert.Same(Apc1.SharedDeviceManager.Devices.Single(), apc1);
+            Assert.Same(devices.Single(), apc1);
             Assert.True(service.GetBridgeInfo().IsInitialized);
             apc1.Logger.FolderPath = TelviTiaMinTests.TempFolder();
             apc1.Logger.Interval = 0;

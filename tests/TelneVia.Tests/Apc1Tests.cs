@@ -58,8 +58,9 @@ namespace TelneVia.Tests
         [Fact]
         public void SimulatedApc1IsFoundInitedMeasuredAndLogged()
         {
+            var devices = Apc1.SharedDeviceManager.Devices;
             Simulated.Plug("APC1");
-            var apc1 = Apc1.SharedDeviceManager.Devices.Single();
+            var apc1 = devices.Single();
             Assert.True(apc1.Inited);
             Assert.Equal("USB\\VID_1A86&PID_7523\\SIM1", apc1.RawSerial);
             Assert.Equal("7", apc1.FirmwareVersion);
@@ -94,8 +95,9 @@ namespace TelneVia.Tests
         [Fact]
         public void OperatingAndMeasurementModesChange()
         {
+            var devices = Apc1.SharedDeviceManager.Devices;
             Simulated.Plug("APC1");
-            var apc1 = Apc1.SharedDeviceManager.Devices.Single();
+            var apc1 = devices.Single();
             Assert.True(apc1.SetOperatingMode(Apc1.OperatingMode.IDLE));
             Assert.Equal(Apc1.OperatingMode.IDLE, apc1.OpMode);
             apc1.StartMeasurement();
@@ -134,8 +136,8 @@ namespace TelneVia.Tests
         [Fact]
         public void UnpluggedDeviceBecomesZombieIsRemovedAndFoundAgain()
         {
-            Simulated.Plug("APC1,APC1");
             var manager = Apc1.SharedDeviceManager;
+            Simulated.Plug("APC1,APC1");
             var second = manager.Devices.Single(d => d.RawSerial.EndsWith("SIM2"));
             manager.AutoRemoveZombies = false;
             Simulated.Plug("APC1");
