@@ -147,6 +147,7 @@ namespace TelneVia.Ens21xDashboard.Services
 
                 DataCacheService.ClearDataBuffers();
                 DataCacheService.InitializeDataBuffers(DeviceInterface);
+                DataCacheService.StartCapturingAll();
 
                 RestoreDeviceDefaults();
 

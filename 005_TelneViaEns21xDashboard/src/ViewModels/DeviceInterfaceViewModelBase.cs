@@ -183,10 +183,10 @@ namespace TelneVia.Ens21xDashboard.ViewModels
 
                     switch (opMode)
                     {
-                        case OperatingMode.Idle:
+                        case OperatingMode.IDLE:
                             DeviceService.StopMeasurement();
                             break;
-                        case OperatingMode.Continuous:
+                        case OperatingMode.ACTIVE:
                             DeviceService.StartMeasurement(MeasurementTimerMode.Manual);
                             break;
                     }

@@ -1,4 +1,4 @@
-using TelviTia.Data;
+using TelviTia.min.Data;
 using TelviTia.Shepherd;
 using TelneVia.Common.Commands;
 using TelneVia.Common.Services.Interfaces;

@@ -3,7 +3,7 @@ using TelviTia.min.Data;
 using TelneVia.Ens21xDashboard.Models;
 using TelneVia.Ens21xDashboard.ViewModels;
 using TelneVia.Ens21xDashboard.ViewModels.Interfaces;
-using TelneVia.Ens21xDashboard.Views.Parts;
+using System.Windows.Controls.Primitives;
 using ScottPlot;
 using ScottPlot.Plottable;
 using System;

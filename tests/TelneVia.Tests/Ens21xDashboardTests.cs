@@ -1,0 +1,52 @@
+using System.IO;
+using System.Linq;
+using DryIoc;
+using TelneVia.Common.Services.Interfaces;
+using TelneVia.Devices;
+using TelneVia.Devices.Ens21x;
+using TelneVia.Ens21xDashboard.Models;
+using TelneVia.Ens21xDashboard.Services;
+using TelneVia.Ens21xDashboard.Services.Interfaces;
+using Xunit;
+
+namespace TelneVia.Tests
+{
+    public class Ens21xDashboardTests
+    {
+        [Fact]
+        public void DeviceServiceSelectsSwitchesModesFillsBuffersAndLogs()
+        {
+            var devices = Ens21x.SharedDeviceManager.Devices;
+            Simulated.Plug("ENS210");
+            // The services as the App registers them; its view models and windows need
+            // PresentationFramework, which Mono lacks.
+            var container = new Container();
+            container.Register<IDeviceService, DeviceService>(Reuse.Singleton);
+            container.Register<IDataCacheService, DataCacheService>(Reuse.Singleton);
+            container.Register<INotificationService, Notifications>(Reuse.Singleton);
+            container.Register<IDialogService, Dialogs>(Reuse.Singleton);
+            var service = container.Resolve<IDeviceService>();
+            service.Initialize();
+
+            var ens21x = service.GetDeviceInterface();
+            Assert.Same(devices.Single(), ens21x);
+            Assert.Equal(ChipTypeIdentifier.ENS210, service.GetBridgeInfo().ChipType);
+            ens21x.Logger.FolderPath = TelviTiaMinTests.TempFolder();
+            ens21x.Logger.Interval = 0;
+
+            service.StartMeasurement(MeasurementTimerMode.Manual);
+            Assert.True(service.GetIsMeasuring());
+            Assert.Equal(Ens21x.OperatingMode.ACTIVE, ens21x.Mode);
+            Assert.True(ens21x.MeasurementUpdate());
+            service.StopMeasurement();
+            Assert.False(service.GetIsMeasuring());
+            Assert.Equal(Ens21x.OperatingMode.IDLE, ens21x.Mode);
+            Assert.False(ens21x.MeasurementUpdate());
+
+            var buffers = container.Resolve<IDataCacheService>().GetDataCacheBuffers();
+            Assert.Equal(6, buffers.Count);
+            Assert.All(buffers, b => Assert.True(b.End >= 0, b.Name));
+            Assert.Equal(2, File.ReadAllLines(ens21x.Logger.CurrentFilePath).Count(l => !l.StartsWith("#")));
+        }
+    }
+}
