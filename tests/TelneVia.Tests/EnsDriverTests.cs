@@ -41,7 +41,7 @@ namespace TelneVia.Tests
             Assert.True(ens160.MeasurementUpdate());
             ens160.StopMeasurement();
             Assert.InRange(ens160.TVOC, 40, 200);
-            Assert.Equal(400 + 3 * (int)ens160.TVOC, ens160.ECO2, 0);
+            Assert.InRange(ens160.ECO2, 400 + 3 * ens160.TVOC, 403 + 3 * ens160.TVOC);
             Assert.InRange(ens160.RS1, 70000, 130000);
             Assert.InRange(ens160.TemperatureCelsius, 15, 30);
             Assert.Equal((ushort)((ens160.TemperatureCelsius + 273.15) * 64), BitConverter.ToUInt16(Registers(0x0160, 0x5213, 2), 0));

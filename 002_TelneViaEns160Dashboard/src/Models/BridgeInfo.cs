@@ -1,4 +1,4 @@
-using TelviTia.Data;
+using TelviTia.min.Data;
 
 using TelneVia.Usb.Hid;
 

@@ -97,6 +97,7 @@ namespace TelneVia.Ens160Dashboard.Services
 
         this.DataCacheService.ClearDataBuffers();
         this.DataCacheService.InitializeDataBuffers(this.DeviceInterface);
+        this.DataCacheService.StartCapturingAll();
 
         // The device has integrated sensor, restore defaults.
         this.RestoreDeviceDefaults();

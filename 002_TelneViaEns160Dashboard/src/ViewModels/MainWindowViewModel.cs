@@ -7,7 +7,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 
-using TelviTia.Data;
+using TelviTia.min.Data;
 using TelviTia.Shepherd.Config;
 using TelviTia.Shepherd.Logging;
 
@@ -17,14 +17,10 @@ using TelneVia.Common.Services.Interfaces;
 
 using TelneVia.Ens160Dashboard.Localization;
 using TelneVia.Ens160Dashboard.Models;
-using TelneVia.Common.Utils.BlockExporter;
-using TelneVia.Ens160Dashboard.Helper;
 using TelneVia.Ens160Dashboard.Services.Interfaces;
 using TelneVia.Ens160Dashboard.Views.Windows;
 
-using TelneVia.Usb;
 using TelneVia.Usb.Hid;
-using TelneVia.Ens160Dashboard.Vendors;
 using TelneVia.Usb.Utilities;
 using TelneVia.Ens160Dashboard.ViewModels.Interfaces;
 

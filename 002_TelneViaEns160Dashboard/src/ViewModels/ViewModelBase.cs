@@ -5,7 +5,7 @@ using TelneVia.Common.Services.Interfaces;
 using TelneVia.Ens160Dashboard.Services.Interfaces;
 
 
-using TelviTia.Data;
+using TelviTia.min.Data;
 using TelviTia.Shepherd.Config;
 using TelviTia.Shepherd.Logging;
 

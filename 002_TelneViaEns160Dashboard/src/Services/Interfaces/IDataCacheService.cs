@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using TelneVia.Usb;
+using TelviTia.min.Data;
 using TelneVia.Usb.Hid;
 
 namespace TelneVia.Ens160Dashboard.Services.Interfaces

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using TelneVia.Ens160Dashboard.Models;
-using TelneVia.Ens160Dashboard.Vendors;
 
 using TelneVia.Common.Commands;
 
-using TelneVia.Usb;
+using TelviTia.min.Data;
 
 namespace TelneVia.Ens160Dashboard.ViewModels.Interfaces
 {

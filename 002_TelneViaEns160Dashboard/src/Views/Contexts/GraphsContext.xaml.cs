@@ -10,8 +10,8 @@ namespace TelneVia.Ens160Dashboard.Views.Contexts
     using System.Windows.Input;
     using ScottPlot;
     using ScottPlot.Plottable;
-    using TelviTia.min.TimeScheduler;
-    using TelneVia.Usb;
+    using static TelviTia.min.TimeScheduler;
+    using TelviTia.min.Data;
     using TelneVia.Ens160Dashboard.Models;
     using TelneVia.Ens160Dashboard.ViewModels;
     using TelneVia.Ens160Dashboard.ViewModels.Interfaces;
