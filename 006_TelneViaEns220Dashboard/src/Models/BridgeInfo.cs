@@ -1,5 +1,5 @@
 using TelneVia.Devices;
-using TelviTia.Data;
+using TelviTia.min.Data;
 
 namespace TelneVia.Ens220Dashboard.Models
 {

@@ -1,4 +1,4 @@
-using TelviTia.Data;
+using TelviTia.min.Data;
 
 namespace TelneVia.Ens220Dashboard.Models
 {

@@ -36,11 +36,11 @@ namespace TelneVia.Ens220Dashboard.Services
         dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeTemperatureCelsius,
                                                  deviceInterface, nameof(Ens220.TemperatureCelsius),
                                                  BufferSize, false, false,
-                                                 singleDecimalFormat: singleDecimalFormat));
+                                                 format: singleDecimalFormat));
         dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeTemperatureFahrenheit,
                                                  deviceInterface, nameof(Ens220.TemperatureFahrenheit),
                                                  BufferSize, false, false,
-                                                 singleDecimalFormat: singleDecimalFormat));
+                                                 format: singleDecimalFormat));
         dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypePressureHectoPascal,
                                                  deviceInterface, nameof(Ens220.PressureHectoPascal),
                                                  BufferSize, false, true));
@@ -48,11 +48,11 @@ namespace TelneVia.Ens220Dashboard.Services
         dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeTemperatureCelsiusCo,
                                                  deviceInterface, nameof(Ens220.TemperatureCelsius2),
                                                  BufferSize, false, false,
-                                                 singleDecimalFormat: singleDecimalFormat));
+                                                 format: singleDecimalFormat));
         dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypeTemperatureFahrenheitCo,
                                                  deviceInterface, nameof(Ens220.TemperatureFahrenheit2),
                                                  BufferSize, false, false,
-                                                 singleDecimalFormat: singleDecimalFormat));
+                                                 format: singleDecimalFormat));
         dataBuffers.Add(new SeriesBuffer<double>(Strings.GraphsTypePressureHectoPascalCo,
                                                  deviceInterface, nameof(Ens220.PressureHectoPascal2),
                                                  BufferSize, false, true));

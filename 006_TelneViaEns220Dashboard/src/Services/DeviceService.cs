@@ -305,7 +305,7 @@ namespace TelneVia.Ens220Dashboard.Services
     {
       if (this.IsInitialized && this.DeviceInterface != null && !this.IsMeasuring)
       {
-        bool isTimerMode = options.TimerMode != TimerMode.None;
+        bool isTimerMode = options.TimerMode != MeasurementTimerMode.Manual;
 
         try
         {

@@ -1,4 +1,4 @@
-using TelviTia.Data;
+using TelviTia.min.Data;
 using TelneVia.Common.Commands;
 using TelneVia.Common.Services.Interfaces;
 using TelneVia.Ens220Dashboard.Models;
