@@ -84,6 +84,31 @@ namespace TelneVia.Devices
             }
         }
 
+        #region Registers
+
+        /// <summary>
+        /// Reads a register of a sensor that is addressed by register; null when the device is gone
+        /// or answers with fewer bytes.
+        /// </summary>
+        protected byte[] ReadRegister(int address, int length)
+        {
+            lock (deviceSemaphore)
+            {
+                var data = IsZombie ? null : device.Read(address, length);
+                return data != null && data.Length == length ? data : null;
+            }
+        }
+
+        protected void WriteRegister(int address, params byte[] data)
+        {
+            lock (deviceSemaphore)
+            {
+                if (!IsZombie) device.Write(address, data);
+            }
+        }
+
+        #endregion
+
         #region Measurement
 
         public virtual int StartMeasurement(bool updateInternal = false, int targetInterval = 1000, bool highAccruacy = false)

@@ -221,23 +221,6 @@ namespace TelneVia.Devices.Ens220
             if (CoDevice != null && !CoDevice.IsZombie) yield return CoDevice;
         }
 
-        private byte[] ReadRegister(int address, int length)
-        {
-            lock (deviceSemaphore)
-            {
-                var data = IsZombie ? null : device.Read(address, length);
-                return data != null && data.Length == length ? data : null;
-            }
-        }
-
-        private void WriteRegister(int address, byte value)
-        {
-            lock (deviceSemaphore)
-            {
-                if (!IsZombie) device.Write(address, new[] { value });
-            }
-        }
-
         #region Properties
 
         public MeasurementLogger Logger { get; private set; }

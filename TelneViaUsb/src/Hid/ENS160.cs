@@ -223,23 +223,6 @@ namespace TelneVia.Usb.Hid
             if (version != null) FirmwareVersion = $"{version[0]}.{version[1]}.{version[2]}";
         }
 
-        private byte[] ReadRegister(int address, int length)
-        {
-            lock (deviceSemaphore)
-            {
-                var data = IsZombie ? null : device.Read(address, length);
-                return data != null && data.Length == length ? data : null;
-            }
-        }
-
-        private void WriteRegister(int address, params byte[] data)
-        {
-            lock (deviceSemaphore)
-            {
-                if (!IsZombie) device.Write(address, data);
-            }
-        }
-
         #region Properties
 
         public MeasurementLogger Logger { get; private set; }
