@@ -20,13 +20,7 @@ namespace TelneVia.Tests
         {
             var devices = Apc1.SharedDeviceManager.Devices;
             Simulated.Plug("APC1");
-            // The services as the App registers them; its view models and windows need
-            // PresentationFramework, which Mono lacks.
-            var container = new Container();
-            container.Register<IDeviceService, DeviceService>(Reuse.Singleton);
-            container.Register<IDataCacheService, DataCacheService>(Reuse.Singleton);
-            container.Register<INotificationService, Notifications>(Reuse.Singleton);
-            container.Register<IDialogService, Dialogs>(Reuse.Singleton);
+            var container = DashboardServices.Register<IDeviceService, DeviceService, IDataCacheService, DataCacheService>();
             var service = container.Resolve<IDeviceService>();
             int changes = 0;
             service.MeasurementStateChanged += (s, e) => changes++;
@@ -52,6 +46,24 @@ namespace TelneVia.Tests
             var rs1 = buffers.Single(b => b.Name == TelneVia.Apc1Dashboard.Localization.Strings.GraphsTypeRs1);
             Assert.Equal(apc1.RS1 * 0.001, rs1.Data[rs1.End], 6);
             Assert.Equal(3, File.ReadAllLines(apc1.Logger.CurrentFilePath).Count(l => !l.StartsWith("#")));
+        }
+    }
+
+    public static class DashboardServices
+    {
+        /// <summary>
+        /// The services as the Apps register them; their view models and windows need
+        /// PresentationFramework, which Mono lacks.
+        /// </summary>
+        public static Container Register<TDeviceService, TDevice, TDataCacheService, TDataCache>()
+            where TDevice : TDeviceService where TDataCache : TDataCacheService
+        {
+            var container = new Container();
+            container.Register<TDeviceService, TDevice>(Reuse.Singleton);
+            container.Register<TDataCacheService, TDataCache>(Reuse.Singleton);
+            container.Register<INotificationService, Notifications>(Reuse.Singleton);
+            container.Register<IDialogService, Dialogs>(Reuse.Singleton);
+            return container;
         }
     }
 

@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using DryIoc;
-using TelneVia.Common.Services.Interfaces;
 using TelneVia.Devices;
 using TelneVia.Ens160Dashboard.Models;
 using TelneVia.Ens160Dashboard.Services;
@@ -18,13 +16,7 @@ namespace TelneVia.Tests
         {
             var devices = DeviceManager.SharedInstance.Devices;
             Simulated.Plug("ENS160");
-            // The services as the App registers them; its view models and windows need
-            // PresentationFramework, which Mono lacks.
-            var container = new Container();
-            container.Register<IDeviceService, DeviceService>(Reuse.Singleton);
-            container.Register<IDataCacheService, DataCacheService>(Reuse.Singleton);
-            container.Register<INotificationService, Notifications>(Reuse.Singleton);
-            container.Register<IDialogService, Dialogs>(Reuse.Singleton);
+            var container = DashboardServices.Register<IDeviceService, DeviceService, IDataCacheService, DataCacheService>();
             var service = container.Resolve<IDeviceService>();
             service.Initialize();
 

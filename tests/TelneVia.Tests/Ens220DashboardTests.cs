@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using DryIoc;
-using TelneVia.Common.Services.Interfaces;
 using TelneVia.Devices;
 using TelneVia.Devices.Ens220;
 using TelneVia.Ens220Dashboard.Models;
@@ -17,13 +15,7 @@ namespace TelneVia.Tests
         public void DeviceServicePairsACoDeviceMeasuresCalibratesAndLogs()
         {
             var devices = Ens220.SharedDeviceManager.Devices;
-            // The services as the App registers them; its view models and windows need
-            // PresentationFramework, which Mono lacks.
-            var container = new Container();
-            container.Register<IDeviceService, DeviceService>(Reuse.Singleton);
-            container.Register<IDataCacheService, DataCacheService>(Reuse.Singleton);
-            container.Register<INotificationService, Notifications>(Reuse.Singleton);
-            container.Register<IDialogService, Dialogs>(Reuse.Singleton);
+            var container = DashboardServices.Register<IDeviceService, DeviceService, IDataCacheService, DataCacheService>();
             var service = container.Resolve<IDeviceService>();
             var cache = container.Resolve<IDataCacheService>();
             int bufferChanges = 0;
