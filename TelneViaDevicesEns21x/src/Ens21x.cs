@@ -52,8 +52,6 @@ namespace TelneVia.Devices.Ens21x
 
             Connect(nameof(TemperatureCelsius), nameof(TemperatureKelvin));
             Connect(nameof(TemperatureFahrenheit), nameof(TemperatureKelvin));
-            Connect(nameof(AbsoluteHumidity), nameof(TemperatureKelvin), nameof(RelativeHumidity));
-            Connect(nameof(DewPoint), nameof(TemperatureKelvin), nameof(RelativeHumidity));
         }
 
         /// <summary>
@@ -122,6 +120,9 @@ namespace TelneVia.Devices.Ens21x
 
             TemperatureKelvin = BitConverter.ToUInt16(temperature, 0) / 64.0;
             RelativeHumidity = BitConverter.ToUInt16(humidity, 0) / 512.0;
+            // Both derive from temperature and humidity: announced once, when both are new.
+            OnPropertyChanged(nameof(AbsoluteHumidity));
+            OnPropertyChanged(nameof(DewPoint));
             sync = (DateTime.Now - t).TotalMilliseconds;
             InvokeNewData();
             Logger.Update();

@@ -179,6 +179,12 @@ namespace TelneVia.Devices.Ens220
         {
             foreach (var ens in Paired()) ens.WriteRegister(Register.MODE_CFG, 0x01);
             Logger.Start();
+            // Without a target interval the sensor has new data after each pressure measurement:
+            // 4.1, 8.2 or 16.4 ms conversion time, times 2^n samples.
+            if (targetInterval <= 0)
+            {
+                targetInterval = (int)Math.Ceiling(4.1 * (1 << (int)Settings.PressureConversionTime) * (1 << (int)Settings.OversamplingOfPressure));
+            }
             return base.StartMeasurement(updateInternal, targetInterval, highAccruacy);
         }
 

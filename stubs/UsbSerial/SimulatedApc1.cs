@@ -18,8 +18,6 @@ namespace TelneVia.Devices
         private bool standard;
         private bool active;
 
-        public override UsbId Id { get; } = new UsbId(0x1A86, 0x7523);
-
         public override void Write(int address, byte[] data)
         {
             if (data.Length != 7 || data[0] != 0x42 || data[1] != 0x4D || Sum(data, 5) != (data[5] << 8) + data[6]) return;

@@ -15,8 +15,6 @@ namespace TelneVia.Devices
         private readonly SimulatedEns21x ens210 = new SimulatedEns21x(0x43);
         private readonly List<byte> image = new List<byte>();
 
-        public override UsbId Id { get; } = new UsbId(0x2A8A, 0x0160);
-
         public SimulatedEns160()
         {
             registers[0x00] = 1;

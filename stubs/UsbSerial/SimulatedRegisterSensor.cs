@@ -46,8 +46,6 @@ namespace TelneVia.Devices
     /// </summary>
     internal class SimulatedEns21x : SimulatedRegisterSensor
     {
-        public override UsbId Id { get; } = new UsbId(0x2A8A, 0x0210);
-
         public SimulatedEns21x() : this(0) { }
 
         /// <summary>
@@ -88,8 +86,6 @@ namespace TelneVia.Devices
     {
         private static int stacked;
         private readonly int level = stacked++;
-
-        public override UsbId Id { get; } = new UsbId(0x2A8A, 0x0220);
 
         public SimulatedEns220()
         {

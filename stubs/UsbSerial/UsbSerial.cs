@@ -17,12 +17,12 @@ namespace TelneVia.Devices
     {
         public const string SimulatedSensorsVariable = "TELNEVIA_SIMULATED_SENSORS";
 
-        private static readonly Dictionary<string, Func<SimulatedSensor>> kinds = new Dictionary<string, Func<SimulatedSensor>>
+        private static readonly Dictionary<string, (UsbId Id, Func<SimulatedSensor> Create)> kinds = new Dictionary<string, (UsbId, Func<SimulatedSensor>)>
         {
-            { "APC1", () => new SimulatedApc1() },
-            { "ENS210", () => new SimulatedEns21x() },
-            { "ENS220", () => new SimulatedEns220() },
-            { "ENS160", () => new SimulatedEns160() },
+            { "APC1", (new UsbId(0x1A86, 0x7523), () => new SimulatedApc1()) },
+            { "ENS210", (new UsbId(0x2A8A, 0x0210), () => new SimulatedEns21x()) },
+            { "ENS220", (new UsbId(0x2A8A, 0x0220), () => new SimulatedEns220()) },
+            { "ENS160", (new UsbId(0x2A8A, 0x0160), () => new SimulatedEns160()) },
         };
         private static readonly Dictionary<string, SimulatedSensor> sensors = new Dictionary<string, SimulatedSensor>();
 
@@ -53,9 +53,13 @@ namespace TelneVia.Devices
                 foreach (var name in names.Select(n => n.Trim().ToUpperInvariant()).Where(kinds.ContainsKey))
                 {
                     counts[name] = counts.TryGetValue(name, out int count) ? count + 1 : 1;
-                    var created = kinds[name]();
-                    var serial = $"USB\\VID_{created.Id.Vid:X4}&PID_{created.Id.Pid:X4}\\SIM{counts[name]}";
-                    if (!sensors.ContainsKey(serial)) sensors[serial] = created;
+                    var id = kinds[name].Id;
+                    var serial = $"USB\\VID_{id.Vid:X4}&PID_{id.Pid:X4}\\SIM{counts[name]}";
+                    if (!sensors.ContainsKey(serial))
+                    {
+                        sensors[serial] = kinds[name].Create();
+                        sensors[serial].Id = id;
+                    }
                     serials.Add(serial);
                 }
             }
@@ -105,7 +109,7 @@ namespace TelneVia.Devices
     {
         private static readonly DateTime start = DateTime.Now;
 
-        public abstract UsbId Id { get; }
+        public UsbId Id { get; set; }
         public abstract void Write(int address, byte[] data);
         public abstract byte[] Read(int address, int length);
         public virtual void Clear() { }

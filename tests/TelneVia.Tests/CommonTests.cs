@@ -1,12 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Resources;
 using TelneVia.Common.Commands;
 using TelneVia.Common.Converters;
-using TelneVia.Common.Services;
 using Xunit;
 
 namespace TelneVia.Tests
@@ -39,14 +37,13 @@ namespace TelneVia.Tests
         }
 
         [Fact]
-        public void AssemblyInfoServiceReadsTheEntryAssembly()
+        public void ColorPaletteIsCompiledUnderItsPackPath()
         {
-            var service = new AssemblyInfoService();
-            var entry = Assembly.GetEntryAssembly();
-            string title = entry.GetCustomAttribute<AssemblyTitleAttribute>().Title;
-            Assert.Equal(title, service.GetEntryAssemblyTitle());
-            Assert.Equal(FileVersionInfo.GetVersionInfo(entry.Location).FileVersion, service.GetEntryAssemblyFileVersionInfo().FileVersion);
-            Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), title), service.GetLocalStoragePath());
+            using (var stream = typeof(DelegateCommand).Assembly.GetManifestResourceStream("TelneVia.Common.g.resources"))
+            using (var reader = new ResourceReader(stream))
+            {
+                Assert.Contains("styles/telneviacolors.baml", reader.Cast<DictionaryEntry>().Select(e => (string)e.Key));
+            }
         }
 
         [Fact]

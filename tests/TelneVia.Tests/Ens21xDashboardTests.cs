@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using TelneVia.Devices;
 using TelneVia.Devices.Ens21x;
+using TelneVia.Ens21xDashboard.Localization;
 using TelneVia.Ens21xDashboard.Models;
 using TelneVia.Ens21xDashboard.Services;
 using TelneVia.Ens21xDashboard.Services.Interfaces;
@@ -29,7 +30,7 @@ namespace TelneVia.Tests
             service.StartMeasurement(MeasurementTimerMode.Manual);
             Assert.True(service.GetIsMeasuring());
             Assert.Equal(Ens21x.OperatingMode.ACTIVE, ens21x.Mode);
-            Assert.True(ens21x.MeasurementUpdate());
+            for (int i = 0; i < 3; i++) Assert.True(ens21x.MeasurementUpdate());
             service.StopMeasurement();
             Assert.False(service.GetIsMeasuring());
             Assert.Equal(Ens21x.OperatingMode.IDLE, ens21x.Mode);
@@ -37,8 +38,9 @@ namespace TelneVia.Tests
 
             var buffers = container.Resolve<IDataCacheService>().GetDataCacheBuffers();
             Assert.Equal(6, buffers.Count);
-            Assert.All(buffers, b => Assert.True(b.End >= 0, b.Name));
-            Assert.Equal(2, File.ReadAllLines(ens21x.Logger.CurrentFilePath).Count(l => !l.StartsWith("#")));
+            // One sample a measurement, the first already with both values; humidity only on change.
+            Assert.All(buffers.Where(b => b.Name != Strings.GraphsTypeRelativeHumidity), b => Assert.True(b.End == 2 && b.Data[0] > 0, b.Name));
+            Assert.Equal(4, File.ReadAllLines(ens21x.Logger.CurrentFilePath).Count(l => !l.StartsWith("#")));
         }
     }
 }

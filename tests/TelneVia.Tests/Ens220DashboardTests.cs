@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using TelneVia.Devices;
@@ -5,6 +6,7 @@ using TelneVia.Devices.Ens220;
 using TelneVia.Ens220Dashboard.Models;
 using TelneVia.Ens220Dashboard.Services;
 using TelneVia.Ens220Dashboard.Services.Interfaces;
+using System.Windows.Threading;
 using Xunit;
 
 namespace TelneVia.Tests
@@ -50,6 +52,30 @@ namespace TelneVia.Tests
             Assert.Equal(7, buffers.Count);
             Assert.All(buffers, b => Assert.True(b.End >= 0 && !double.IsNaN(b.Data[0]), b.Name));
             Assert.Equal(2, File.ReadAllLines(ens220.Logger.CurrentFilePath).Count(l => !l.StartsWith("#")));
+        }
+
+        [Fact]
+        public void ContinuousModeMeasuresAtTheSensorsPace()
+        {
+            Simulated.Plug("ENS220");
+            var container = DashboardServices.Register<IDeviceService, DeviceService, IDataCacheService, DataCacheService>();
+            var service = container.Resolve<IDeviceService>();
+            service.Initialize();
+            var ens220 = service.GetDeviceInterface();
+            ens220.Logger.Enabled = false;
+            ens220.Settings.OversamplingOfPressure = Ens220.Oversampling.O_0;
+
+            var buffers = container.Resolve<IDataCacheService>().GetDataCacheBuffers();
+            var before = buffers.Select(b => b.End).ToArray();
+            service.StartMeasurement(new MeasurementOptions { TargetIntervalMs = 0 });
+            var frame = new DispatcherFrame();
+            var end = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(300) };
+            end.Tick += (s, e) => { end.Stop(); frame.Continue = false; };
+            end.Start();
+            Dispatcher.PushFrame(frame);
+            service.StopMeasurement();
+
+            Assert.All(buffers.Select((b, i) => b.End - before[i]), samples => Assert.True(samples >= 3));
         }
     }
 }
