@@ -51,7 +51,7 @@ namespace TelneVia.Tests
         {
             var devices = Ens220.SharedDeviceManager.Devices;
             Simulated.Plug("ENS220,ENS220");
-            Assert.Equal(2, devices.Count);
+            Assert.True(Simulated.WaitFor(() => devices.Count == 2));
             var ens220 = devices[0];
             ens220.CoDevice = devices[1];
             ens220.Settings.SetData(new Ens220.MeasurementSettings
