@@ -5,6 +5,8 @@ using System.Linq;
 using System.Resources;
 using TelneVia.Common.Commands;
 using TelneVia.Common.Converters;
+using TelneVia.Common.Localization;
+using TelneVia.Devices.Ens220;
 using Xunit;
 
 namespace TelneVia.Tests
@@ -44,6 +46,14 @@ namespace TelneVia.Tests
             {
                 Assert.Contains("styles/telneviacolors.baml", reader.Cast<DictionaryEntry>().Select(e => (string)e.Key));
             }
+        }
+
+        [Fact]
+        public void EnumTextsComeFromTheRegisteredStringsElseFromTheMembersName()
+        {
+            LocalizationProvider.RegisterLocalizationResource(TelneVia.Ens21xDashboard.Localization.Strings.ResourceManager);
+            Assert.Equal("Sample count", LocalizationProvider.GetEnumText(TelneVia.Ens21xDashboard.Models.AbscissaType.SampleCount));
+            Assert.Equal("O_7", LocalizationProvider.GetEnumText(Ens220.Oversampling.O_7));
         }
 
         [Fact]

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using TelneVia.Common.Localization;
 
 namespace TelneVia.Common.Controls
 {
@@ -30,15 +33,20 @@ namespace TelneVia.Common.Controls
 			var box = (EnumComboBox)d;
 			if (e.NewValue is Enum value)
 			{
-				if (e.OldValue?.GetType() != value.GetType()) box.cbo.ItemsSource = Enum.GetValues(value.GetType());
-				box.cbo.SelectedItem = value;
+				if (e.OldValue?.GetType() != value.GetType())
+				{
+					// Each item shows its text and holds its value.
+					box.cbo.ItemsSource = Enum.GetValues(value.GetType()).Cast<Enum>()
+						.Select(v => new KeyValuePair<Enum, string>(v, LocalizationProvider.GetEnumText(v))).ToList();
+				}
+				box.cbo.SelectedValue = value;
 			}
 		}
 
 		private void cbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			if (cbo.SelectedItem == null) return;
-			Value = cbo.SelectedItem;
+			if (cbo.SelectedValue == null) return;
+			Value = cbo.SelectedValue;
 			SelectionChanged?.Invoke(this, e);
 		}
 	}
