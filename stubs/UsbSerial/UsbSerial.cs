@@ -38,14 +38,14 @@ namespace TelneVia.Devices
         public static IEnumerable<UsbSerial> Enumerate(UsbId[] ids)
         {
             return PluggedSerials()
-                .Select(serial => new UsbSerial(serial, sensors[serial]))
-                .Where(port => ids.Any(id => id.Vid == port.sensor.Id.Vid && id.Pid == port.sensor.Id.Pid))
+                .Where(plugged => ids.Any(id => id.Vid == plugged.Id.Vid && id.Pid == plugged.Id.Pid))
+                .Select(plugged => new UsbSerial(plugged.Serial, sensors[plugged.Serial]))
                 .ToList();
         }
 
-        private static List<string> PluggedSerials()
+        private static List<(string Serial, UsbId Id)> PluggedSerials()
         {
-            var serials = new List<string>();
+            var serials = new List<(string, UsbId)>();
             var counts = new Dictionary<string, int>();
             var names = (Environment.GetEnvironmentVariable(SimulatedSensorsVariable) ?? "").Split(',');
             lock (sensors)
@@ -55,18 +55,14 @@ namespace TelneVia.Devices
                     counts[name] = counts.TryGetValue(name, out int count) ? count + 1 : 1;
                     var id = kinds[name].Id;
                     var serial = $"USB\\VID_{id.Vid:X4}&PID_{id.Pid:X4}\\SIM{counts[name]}";
-                    if (!sensors.ContainsKey(serial))
-                    {
-                        sensors[serial] = kinds[name].Create();
-                        sensors[serial].Id = id;
-                    }
-                    serials.Add(serial);
+                    if (!sensors.ContainsKey(serial)) sensors[serial] = kinds[name].Create();
+                    serials.Add((serial, id));
                 }
             }
             return serials;
         }
 
-        private bool IsPlugged => PluggedSerials().Contains(serial);
+        private bool IsPlugged => PluggedSerials().Any(plugged => plugged.Serial == serial);
 
         /// <summary>
         /// Opens the port with its line settings; false when the device is gone.
@@ -109,7 +105,6 @@ namespace TelneVia.Devices
     {
         private static readonly DateTime start = DateTime.Now;
 
-        public UsbId Id { get; set; }
         public abstract void Write(int address, byte[] data);
         public abstract byte[] Read(int address, int length);
         public virtual void Clear() { }

@@ -1,12 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Threading;
 using TelneVia.Devices;
 using TelneVia.Devices.Ens220;
 using TelneVia.Ens220Dashboard.Models;
 using TelneVia.Ens220Dashboard.Services;
 using TelneVia.Ens220Dashboard.Services.Interfaces;
-using System.Windows.Threading;
 using Xunit;
 
 namespace TelneVia.Tests
