@@ -46,6 +46,7 @@ namespace TelneVia.Tests
             logger.UseCommaAsDecimalSeparator = true;
             logger.Update();
             logger.Stop();
+            logger.UseCommaAsDecimalSeparator = true;
             logger.Update();
             logger.Stop();
             Assert.Equal("a;b\nx;1.5\nx;1,5\nx;1,5\n", File.ReadAllText(logger.CurrentFilePath));
@@ -98,6 +99,7 @@ namespace TelneVia.Tests
             Assert.Equal(3, buffer.Data[0]);
             buffer.IsEnabled = false;
             Assert.False(buffer.Update());
+            Assert.False(new SeriesBuffer<int>("i", source, nameof(Source.Value), 2, logarithmic: true).IsFull);
         }
 
         [Fact]

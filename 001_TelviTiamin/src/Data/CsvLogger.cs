@@ -42,7 +42,7 @@ namespace TelviTia.min.Data
             {
                 if (value && Locale == InvariantCulture)
                     Locale = new CultureInfo("de-De");
-                else if (Locale != InvariantCulture)
+                else if (!value && Locale != InvariantCulture)
                     Locale = InvariantCulture;
             }
         }

@@ -33,7 +33,7 @@ namespace TelviTia.min.Data
         /// End starts at -1 and Stop returns it there; with size 100 the buffer counts as full once
         /// End reaches 100.
         /// </summary>
-        public bool IsFull { get { return Data.Length <= End; } }
+        public bool IsFull { get { return _dataRaw.Length <= End; } }
 
         public bool Unsigned { get; set; }
         public string Format { get; set; }
@@ -54,9 +54,11 @@ namespace TelviTia.min.Data
                 if (value != logarithmic)
                 {
                     logarithmic = value;
-                    // Data switches arrays with this flag, so bindings on Data are told to read it
-                    // again.
+                    // Data and the extremes switch fields with this flag, so bindings on them are
+                    // told to read them again.
                     OnPropertyChanged(nameof(Data));
+                    OnPropertyChanged(nameof(MinValue));
+                    OnPropertyChanged(nameof(MaxValue));
                 }
             }
         }
