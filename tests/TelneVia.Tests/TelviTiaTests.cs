@@ -31,12 +31,18 @@ namespace TelneVia.Tests
         public void SettingsFileIsReadIntoTheMap()
         {
             string file = Path.Combine(TelviTiaMinTests.TempFolder(), "settings.txt");
-            File.WriteAllText(file, "# comment\nScreen_App_Width = 1280.5\n\ndefault_store_data_folder = a=b\nno delimiter\n");
+            File.WriteAllText(file, "# comment\nScreen_App_Width = 1280.5\n\ndefault_store_data_folder = a=b\nno delimiter\nSmtp_Host = first\nSMTP_HOST = last\n");
             Assert.True(SettingsManager.AddSettingsFile(file));
             Assert.Equal("1280.5", SettingsManager._map["screen_app_width"]);
             Assert.Equal("a=b", SettingsManager._map["default_store_data_folder"]);
             Assert.False(SettingsManager._map.ContainsKey("# comment"));
+            Assert.Equal("last", SettingsManager._map["smtp_host"]);
             Assert.False(SettingsManager.AddSettingsFile(file + ".missing"));
+
+            string lang = Path.Combine(Path.GetDirectoryName(file), "lang.txt");
+            File.WriteAllText(lang, "en_hello=Hello\nen_hello=Hi\n");
+            Assert.True(SettingsManager.AddLangstrFile(lang));
+            Assert.Equal("Hi", Settings.LanguageStrings["hello"]["en"]);
         }
 
         [Fact]
@@ -54,6 +60,9 @@ namespace TelneVia.Tests
                     var remote = new IPEndPoint(IPAddress.Any, 0);
                     Assert.Contains("\"logline\":\"hello\"", Encoding.ASCII.GetString(listener.Receive(ref remote)));
                     Assert.Contains("started", Encoding.ASCII.GetString(listener.Receive(ref remote)));
+                    using (var sender = new UdpClient())
+                        sender.Send(new byte[] { (byte)'x' }, 1, "127.0.0.1", 43476);
+                    Assert.Contains("Exception", Encoding.ASCII.GetString(listener.Receive(ref remote)));
                 }
                 finally
                 {
@@ -71,6 +80,46 @@ namespace TelneVia.Tests
             string cipher = DataProtection.encryptString("secret", "salt");
             Assert.NotEqual("secret", cipher);
             Assert.Equal("secret", DataProtection.decryptString(cipher, "salt"));
+            string machine = DataProtection.encryptString("secret", "salt", DataProtectionScope.LocalMachine);
+            Assert.Equal("secret", DataProtection.decryptString(machine, "salt", Encoding.Unicode, DataProtectionScope.LocalMachine));
+            machine = DataProtection.encryptString("secret", "salt", Encoding.Unicode, DataProtectionScope.LocalMachine);
+            Assert.Equal("secret", DataProtection.decryptString(machine, "salt", DataProtectionScope.LocalMachine));
+        }
+
+        [Fact]
+        public void EmailerTellsTheSuccessOfASend()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            Task.Run(() =>
+            {
+                // A minimal SMTP peer: every command is accepted, the message ends at a lone dot.
+                using (var client = server.AcceptTcpClient())
+                {
+                    var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+                    var writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" };
+                    writer.WriteLine("220 ready");
+                    string line;
+                    while ((line = reader.ReadLine()) != null && !line.StartsWith("QUIT"))
+                    {
+                        if (line.StartsWith("DATA"))
+                        {
+                            writer.WriteLine("354 go on");
+                            while (reader.ReadLine() != ".") { }
+                        }
+                        writer.WriteLine("250 ok");
+                    }
+                    writer.WriteLine("221 bye");
+                }
+            });
+            var sent = new TaskCompletionSource<object>();
+            var emailer = new AsyncEmailerInlineAttachment { CustomData = "mine" };
+            emailer.EmailSent = (s, e) => sent.TrySetResult(e.UserState);
+            emailer.SendFailed = (s, e) => sent.TrySetResult(null);
+            emailer.sendEmail("127.0.0.1", ((IPEndPoint)server.LocalEndpoint).Port, "user", "pass", false, "a@example.com", "A", "b@example.com", "subject", "<p>text</p>");
+            Assert.True(sent.Task.Wait(10000));
+            Assert.Equal("mine", sent.Task.Result);
+            server.Stop();
         }
 
         [Fact]
@@ -131,6 +180,7 @@ namespace TelneVia.Tests
                 Assert.True(received.Task.Wait(10000));
                 Assert.Equal("welcome", received.Task.Result.Action);
                 Assert.Contains("\"username\":\"tester\"", received.Task.Result.RawResponse);
+                Assert.True(client.SendRaw("after").Wait(5000));
             }
             finally
             {

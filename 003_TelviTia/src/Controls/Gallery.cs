@@ -1054,7 +1054,7 @@ namespace TelviTia.Controls
                 offsetX = touchCurrent.Position.X - touchStart.Position.X;
             }
 
-            animationTime = animationTime * (1 - (offsetX / page_canvas.ActualWidth));
+            animationTime = animationTime * (1 - (Math.Abs(offsetX) / page_canvas.ActualWidth));
 
             /// Do the animation
             Grid currentPage = page_canvas.Children[DisplayedPageIndex] as Grid;
@@ -1109,7 +1109,7 @@ namespace TelviTia.Controls
                                                updateVisibility();
                                                if (modulo != 0)
                                                {
-                                                   switchPages(modulo, -1);
+                                                   switchPages(modulo, animationTime / 2);
                                                }
 
                                            };
@@ -1137,9 +1137,10 @@ namespace TelviTia.Controls
             {
                 switchPages(offset);
             }
-            else
+            else if (page_canvas.Children.Count > 1 && getIndexByOffset(offset) != null)
             {
-                DisplayedPageIndex = DisplayedPageIndex + offset;
+                /// Past the first or last page only a circling gallery wraps; otherwise it stays
+                DisplayedPageIndex = getIndexByOffset(offset).Value;
                 updatePagePositions(false);
             }
         }

@@ -120,11 +120,12 @@ namespace TelviTia.Controls
 
         protected override void OnPreviewMouseUp(MouseButtonEventArgs e)
         {
-            // Stop the long press timer
+            // Stop the long press timer; a press that has already elapsed is not cancelled
+            bool pending = longPressTimer.IsEnabled;
             longPressTimer.Stop();
 
             // Raise long press cancelled event
-            if (LongPressCancelled != null)
+            if (pending && LongPressCancelled != null)
                 LongPressCancelled(this, e);
 
             // Always set handled to false so it can be re-evaluated for the next button event
@@ -133,11 +134,12 @@ namespace TelviTia.Controls
 
         protected override void OnPreviewTouchUp(TouchEventArgs e)
         {
-            // Stop the long press timer
+            // Stop the long press timer; a press that has already elapsed is not cancelled
+            bool pending = longPressTimer.IsEnabled;
             longPressTimer.Stop();
 
             // Raise long press cancelled event
-            if (LongPressCancelled != null)
+            if (pending && LongPressCancelled != null)
                 LongPressCancelled(this, e);
 
             // Always set handled to false so it can be re-evaluated for the next button event
@@ -158,21 +160,23 @@ namespace TelviTia.Controls
 
         protected override void OnMouseLeave(MouseEventArgs e)
         {
-            // Stop the long press timer
+            // Stop the long press timer; a press that has already elapsed is not cancelled
+            bool pending = longPressTimer.IsEnabled;
             longPressTimer.Stop();
 
             // Raise long press cancelled event
-            if (LongPressCancelled != null)
+            if (pending && LongPressCancelled != null)
                 LongPressCancelled(this, e);
         }
 
         protected override void OnTouchLeave(TouchEventArgs e)
         {
-            // Stop the long press timer
+            // Stop the long press timer; a press that has already elapsed is not cancelled
+            bool pending = longPressTimer.IsEnabled;
             longPressTimer.Stop();
 
             // Raise long press cancelled event
-            if (LongPressCancelled != null)
+            if (pending && LongPressCancelled != null)
                 LongPressCancelled(this, e);
         }
 

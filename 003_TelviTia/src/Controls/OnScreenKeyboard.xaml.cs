@@ -12,6 +12,7 @@ namespace TelviTia.Controls
     {
         public OnScreenKeyboard()
         {
+            InitializeComponent();
         }
     }
 }

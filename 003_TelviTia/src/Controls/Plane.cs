@@ -19,7 +19,7 @@ namespace TelviTia.Controls
             Point3D lowerRight,
             Point3D upperRight)
         {
-            int n = 0;
+            int n = mesh.Positions.Count;
             mesh.Positions.Add(upperLeft);
             mesh.Positions.Add(lowerLeft);
             mesh.Positions.Add(upperRight);

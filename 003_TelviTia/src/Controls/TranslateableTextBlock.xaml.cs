@@ -24,8 +24,8 @@ namespace TelviTia.Controls
             }
         }
 
-        private string _textKey = "";
-        private static readonly DependencyProperty TextKeyProperty = DependencyProperty.Register("TextKey", typeof(string), typeof(TranslateableTextBlock));
+        public static readonly DependencyProperty TextKeyProperty = DependencyProperty.Register("TextKey", typeof(string), typeof(TranslateableTextBlock),
+            new PropertyMetadata("", (d, e) => ((TranslateableTextBlock)d).NotifyPropertyChanged("TextKey")));
 
         public TranslateableTextBlock()
         {
@@ -36,7 +36,7 @@ namespace TelviTia.Controls
         {
             get
             {
-                return this._textKey;
+                return (string)GetValue(TextKeyProperty);
             }
             set
             {
@@ -46,10 +46,10 @@ namespace TelviTia.Controls
                 {
                     throw new ArgumentNullException("no language independent textkey given");
                 }
-                if(this._textKey != value)
+                if(this.TextKey != value)
                 {
-                    this._textKey = value;
-                    this.NotifyPropertyChanged("TextKey");
+                    // The property's change callback tells the listeners, for bindings and styles too.
+                    SetValue(TextKeyProperty, value);
                 }
             }
         }

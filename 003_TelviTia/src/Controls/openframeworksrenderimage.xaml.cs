@@ -17,6 +17,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Diagnostics;
+using TelviTia.Shepherd.Logging;
 
 
 
@@ -250,8 +251,9 @@ namespace TelviTia.Controls
                 TargetImage.Drop += OnEvent_Drop;
                 fileCounter = 0;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Log.Exception(e);
             }
 
         }

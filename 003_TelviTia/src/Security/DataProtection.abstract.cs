@@ -9,7 +9,7 @@ namespace TelviTia.Security
     {
         public static string encryptString(string data, string salt, DataProtectionScope scope = DataProtectionScope.CurrentUser)
         {
-            return encryptString(data, salt, Encoding.Unicode, DataProtectionScope.CurrentUser);
+            return encryptString(data, salt, Encoding.Unicode, scope);
         }
 
         public static string encryptString(string clearText, string salt, Encoding encoding, DataProtectionScope scope = DataProtectionScope.CurrentUser)
@@ -27,7 +27,7 @@ namespace TelviTia.Security
 
         public static string decryptString(string data, string salt, DataProtectionScope scope = DataProtectionScope.CurrentUser)
         {
-            return decryptString(data, salt, Encoding.Unicode, DataProtectionScope.CurrentUser);
+            return decryptString(data, salt, Encoding.Unicode, scope);
         }
 
         public static string decryptString(string cipher, string salt, Encoding encoding, DataProtectionScope scope = DataProtectionScope.CurrentUser)

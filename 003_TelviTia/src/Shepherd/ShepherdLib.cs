@@ -57,7 +57,7 @@ namespace TelviTia.Shepherd
                 // Binding throws a SocketException if the port is already taken. The receive loop
                 // starts once here, and each callback starts the next receive.
                 udpReceiver = new UdpClient(43476);
-                udpReceiver.BeginReceive(new AsyncCallback(HandleIncomingMessage), null);
+                udpReceiver.BeginReceive(new AsyncCallback(HandleIncomingMessage), udpReceiver);
             }
 
             // init Logging
@@ -73,6 +73,8 @@ namespace TelviTia.Shepherd
         /// </summary>
         public static void Shutdown()
         {
+            // Frees the command port for the next Init; the pending receive ends on its own.
+            udpReceiver?.Close();
             if (isLoaded)
             {
                 // time
@@ -130,15 +132,33 @@ namespace TelviTia.Shepherd
         private static void HandleIncomingMessage(IAsyncResult res)
         {
             IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Any, 8000);
-            Byte[] receiveBytes = udpReceiver.EndReceive(res, ref remoteEndPoint);
+            UdpClient receiver = (UdpClient)res.AsyncState;
+            Byte[] receiveBytes;
+            try
+            {
+                receiveBytes = receiver.EndReceive(res, ref remoteEndPoint);
+            }
+            catch (ObjectDisposedException)
+            {
+                return; // Shutdown closed this receiver
+            }
             // The next receive starts before this message is parsed, so the listener keeps
             // accepting datagrams while this one is handled.
-            udpReceiver.BeginReceive(new AsyncCallback(HandleIncomingMessage), null);
+            receiver.BeginReceive(new AsyncCallback(HandleIncomingMessage), receiver);
             string messageString = System.Text.Encoding.UTF8.GetString(receiveBytes);
             JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
 
-            // Decide what to do with the string.
-            var message = jsSerializer.Deserialize<JsonIncomingMessage>(messageString);
+            // Decide what to do with the string; a datagram that is no such message is dropped.
+            JsonIncomingMessage message;
+            try
+            {
+                message = jsSerializer.Deserialize<JsonIncomingMessage>(messageString);
+            }
+            catch (Exception e)
+            {
+                Log.Exception(e);
+                return;
+            }
 
             // update_settings is the only action handled; every other action is ignored.
             if(message.action == "update_settings")

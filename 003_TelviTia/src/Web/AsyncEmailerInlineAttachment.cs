@@ -29,7 +29,7 @@ namespace TelviTia.Web
             {
                 try
                 {
-                    SmtpClient smtpclient = new SmtpClient();
+                    using SmtpClient smtpclient = new SmtpClient();
                     smtpclient.Host = smtpHost;
                     smtpclient.Port = smtpPort;
                     smtpclient.EnableSsl = ssl;
@@ -40,7 +40,7 @@ namespace TelviTia.Web
                     MailAddress from = new MailAddress(fromEmail, fromName, Encoding.UTF8);
                     MailAddress to = new MailAddress(toEmail);
 
-                    MailMessage email = new MailMessage(from, to);
+                    using MailMessage email = new MailMessage(from, to);
 
                     if(!string.IsNullOrEmpty(bccEmail))
                     {
@@ -73,12 +73,12 @@ namespace TelviTia.Web
                     email.Subject = subject;
                     email.SubjectEncoding = Encoding.UTF8;
 
-                    if (EmailSent != null)
-                        smtpclient.SendCompleted += EmailSent;
-
                     try
                     {
+                        // Send is synchronous and raises no SendCompleted, so the success is told here.
                         smtpclient.Send(email);
+                        if (EmailSent != null)
+                            EmailSent(smtpclient, new AsyncCompletedEventArgs(null, false, CustomData));
                     }
                     catch (Exception se)
                     {
@@ -91,6 +91,9 @@ namespace TelviTia.Web
                 catch (Exception e)
                 {
                     Log.Exception(e);
+
+                    if (SendFailed != null)
+                        SendFailed(null, new EventArgs());
                 }
             };
             emailBackgorudWorkerThread.RunWorkerCompleted += (s, args) =>

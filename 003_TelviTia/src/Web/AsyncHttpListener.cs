@@ -45,9 +45,13 @@ namespace TelviTia.Web
                                 ctx.Response.ContentLength64 = buf.Length;
                                 ctx.Response.OutputStream.Write(buf, 0, buf.Length);
                             }
-                            catch
+                            catch (Exception e)
                             {
-                                return; // suppress any exceptions
+                                // the client gets a server error rather than an empty success
+                                Log.Exception(e);
+                                if (ctx.Response.ContentLength64 == 0)
+                                    ctx.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
+                                return;
                             }
                             finally
                             {

@@ -47,6 +47,7 @@ namespace TelviTia.Web
         private static object socketLock = new object();
         private static Timer pingTimer = null;
         private static string recBuffer = "";
+        private static SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
 
         #region PROPERTIES
         public bool LogMessages { get; set; } = true;
@@ -131,6 +132,7 @@ namespace TelviTia.Web
                     if(pingTimer != null)
                     {
                         pingTimer.Elapsed -= PingTimerElapsedAsync;
+                        pingTimer.Dispose();
                         pingTimer = null;
                     }
                 }
@@ -196,7 +198,16 @@ namespace TelviTia.Web
             try
             {
                 byte[] payload = encoding.GetBytes(message);
-                await webSocket.SendAsync(new ArraySegment<byte>(payload), WebSocketMessageType.Text, true, CancellationToken.None);
+                // The socket takes one send at a time, so the ping and other threads' sends wait here.
+                await sendLock.WaitAsync();
+                try
+                {
+                    await webSocket.SendAsync(new ArraySegment<byte>(payload), WebSocketMessageType.Text, true, CancellationToken.None);
+                }
+                finally
+                {
+                    sendLock.Release();
+                }
 
                 lock (socketLock)
                 {
@@ -204,10 +215,6 @@ namespace TelviTia.Web
                     {
                         Log.Info("Websocket sent: " + message);
                     }
-                }
-                while (webSocket.State == WebSocketState.Open)
-                {
-                    await Task.Delay(refreshDelay);
                 }
             }
             catch(InvalidOperationException ioe)
@@ -224,6 +231,9 @@ namespace TelviTia.Web
         private static async Task Receive(ClientWebSocket webSocket, WebSocketReceivedEventHandler responseHandler, Encoding encoding, int bufferSize, bool logMessages)
         {
             byte[] buffer = new byte[bufferSize];
+            // One decoder for the connection keeps a character that is split between chunks whole.
+            Decoder decoder = encoding.GetDecoder();
+            char[] chars = new char[encoding.GetMaxCharCount(bufferSize)];
 
             while (webSocket.State == WebSocketState.Open)
             {
@@ -241,7 +251,7 @@ namespace TelviTia.Web
                             if (received.Count >= 0 && bufferSize > received.Count)
                                 buffer[received.Count] = 0;
 
-                            string tmpstr = encoding.GetString(buffer);
+                            string tmpstr = new string(chars, 0, decoder.GetChars(buffer, 0, received.Count, chars, 0));
                             if (tmpstr.IndexOf('\0') != -1)
                                 tmpstr = tmpstr.Substring(0, tmpstr.IndexOf('\0'));
 

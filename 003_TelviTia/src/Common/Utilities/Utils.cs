@@ -58,10 +58,11 @@ namespace TelviTia.Common.Utilities
                     // out; the visible-window branch never waits.
                     command.WaitForExit(waitTimeoutMs);
                 }
+                command.Dispose();
             }
             else
             {
-                System.Diagnostics.Process.Start("CMD.exe", "/C " + cmd);
+                System.Diagnostics.Process.Start("CMD.exe", "/C " + cmd)?.Dispose();
             }
             Log.Info("called system command: " + cmd);
         }

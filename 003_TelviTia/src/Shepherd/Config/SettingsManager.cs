@@ -56,7 +56,7 @@ namespace TelviTia.Shepherd.Config
                             string skey = split[0].Trim().Substring(3);
                             if (Settings.LanguageStrings.ContainsKey(skey))
                             {
-                                Settings.LanguageStrings[skey].Add(lang, val);
+                                Settings.LanguageStrings[skey][lang] = val;
                             }
                             else
                             {
@@ -121,7 +121,7 @@ namespace TelviTia.Shepherd.Config
                             continue;
                         }
                         key = key.ToLower();
-                        newVals.Add(key, value);
+                        newVals[key] = value;
                     }
                 }
             }
