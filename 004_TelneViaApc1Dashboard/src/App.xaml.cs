@@ -237,7 +237,8 @@ namespace TelneVia.Apc1Dashboard
 
 			MainWindow.Show();
 
-			MainWindow.WindowState = WindowState.Normal;
+			if (!Settings.ScreenMaximized)
+				MainWindow.WindowState = WindowState.Normal;
 
 			if (MainWindow.Height < Settings.ScreenAppHeight || MainWindow.Width < Settings.ScreenAppWidth)
 			{

@@ -213,7 +213,8 @@ namespace TelneVia.Ens220Dashboard
 
             MainWindow.Show();
 
-            MainWindow.WindowState = WindowState.Normal;
+            if (!Settings.ScreenMaximized)
+                MainWindow.WindowState = WindowState.Normal;
             if (MainWindow.Height < Settings.ScreenAppHeight || MainWindow.Width < Settings.ScreenAppWidth)
             {
                 MainWindow.Height = MainWindow.Height * 0.9;

@@ -158,6 +158,7 @@ namespace TelneVia.Ens160Dashboard.ViewModels
             // Initiaize properties
             BridgeInfo = DeviceService.GetBridgeInfo();
             DeviceInterface = DeviceService.GetDeviceInterface();
+            IsMeasuring = DeviceService.GetIsMeasuring();
         }
 
         #endregion --- Construction ---

@@ -237,10 +237,10 @@ namespace TelneVia.Apc1Dashboard.ViewModels
             DeviceService.MeasurementStateChanged += OnMeasurementStateChanged;
             // Initialize properties with values from common device service
             BridgeInfo = DeviceService.GetBridgeInfo();
-            // Going through the property setter creates the commands and raises their
-            // CanExecuteChanged. IsMeasuring is not read here and stays false until the first
-            // MeasurementStateChanged.
+            // Going through the property setters creates the commands and raises their
+            // CanExecuteChanged; a measurement that is already running is shown at once.
             DeviceInterface = DeviceService.GetDeviceInterface();
+            IsMeasuring = DeviceService.GetIsMeasuring();
         }
 
         /// <summary>

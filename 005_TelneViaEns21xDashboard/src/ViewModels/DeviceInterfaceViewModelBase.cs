@@ -141,6 +141,7 @@ namespace TelneVia.Ens21xDashboard.ViewModels
 
             BridgeInfo = DeviceService.GetBridgeInfo();
             DeviceInterface = DeviceService.GetDeviceInterface();
+            IsMeasuring = DeviceService.GetIsMeasuring();
         }
 
         #endregion "Constructor"

@@ -205,6 +205,7 @@ namespace TelneVia.Ens220Dashboard.ViewModels
 
             BridgeInfo = DeviceService.GetBridgeInfo();
             DeviceInterface = DeviceService.GetDeviceInterface();
+            IsMeasuring = DeviceService.GetIsMeasuring();
         }
 
         public virtual void Dispose()
