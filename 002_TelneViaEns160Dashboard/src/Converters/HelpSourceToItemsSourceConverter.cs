@@ -20,7 +20,7 @@ namespace TelneVia.Ens160Dashboard.Converters
 				foreach (var token in tokens)
 				{
 					var t = token.Split(new char[] { ']' }, StringSplitOptions.RemoveEmptyEntries);
-					if (t.Length == 2)
+					if (t.Length == 2 || (t.Length == 1 && token.EndsWith("]")))
 					{
 						items.Add(new TextBlock()
 						{
@@ -30,7 +30,7 @@ namespace TelneVia.Ens160Dashboard.Converters
 						});
 						items.Add(new TextBlock()
 						{
-							Text = t[1].Trim(),
+							Text = t.Length == 2 ? t[1].Trim() : "",
 							FontSize = (double)11.0
 						});
 					}

@@ -25,10 +25,10 @@ namespace TelneVia.Ens160Dashboard.Models
 
         public ColorVariant(string variantText, Color color)
         {
+            this.Color = color;
             if (int.TryParse(variantText, out int v))
             {
                 this.Variant = v;
-                this.Color = color;
             }
         }
     }

@@ -18,7 +18,7 @@ namespace TelneVia.Apc1Dashboard.Converters
                 foreach (var chunk in chunks)
                 {
                     var splits = chunk.Split(new char[] { ']' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (splits.Length == 2)
+                    if (splits.Length == 2 || (splits.Length == 1 && chunk.EndsWith("]")))
                     {
                         result.Add(new TextBlock
                         {
@@ -29,7 +29,7 @@ namespace TelneVia.Apc1Dashboard.Converters
                         result.Add(new TextBlock
                         {
                             FontSize = 11,
-                            Text = splits[1].Trim()
+                            Text = splits.Length == 2 ? splits[1].Trim() : ""
                         });
                     }
                     else

@@ -19,10 +19,10 @@ namespace TelneVia.Apc1Dashboard.Models
 
         public ColorVariant(string variantText, Color color)
         {
+            Color = color;
             if (int.TryParse(variantText, out var variant))
             {
                 Variant = variant;
-                Color = color;
             }
         }
     }

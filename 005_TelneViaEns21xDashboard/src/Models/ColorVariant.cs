@@ -23,10 +23,10 @@ namespace TelneVia.Ens21xDashboard.Models
 
         public ColorVariant(string variantText, Color color)
         {
+            Color = color;
             if (int.TryParse(variantText, out int variant))
             {
                 Variant = variant;
-                Color = color;
             }
         }
     }

@@ -35,7 +35,7 @@ namespace TelneVia.Ens220Dashboard.Converters
                     var segment = s.Split(new[] { ']' }
                     , StringSplitOptions.RemoveEmptyEntries);
 
-                    if (segment.Length == 2) //"[" + key + "]" + value
+                    if (segment.Length == 2 || (segment.Length == 1 && s.EndsWith("]"))) //"[" + key + "]" + value, the value may be empty
                     {
                         var key = segment[0].Trim();
 
@@ -75,7 +75,7 @@ namespace TelneVia.Ens220Dashboard.Converters
                         items.Add(new System.Windows.Controls.TextBlock()
                         {
                             FontSize = 11,
-                            Text = segment[1].Trim()
+                            Text = segment.Length == 2 ? segment[1].Trim() : ""
                         });
                     }
                     else

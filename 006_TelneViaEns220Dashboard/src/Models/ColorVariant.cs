@@ -21,10 +21,10 @@ namespace TelneVia.Ens220Dashboard.Models
         }
         public ColorVariant(string variantText, Color color)
         {
+            this.Color = color;
             if (int.TryParse(variantText, out int variant))
             {
                 this.Variant = variant;
-                this.Color = color;
             }
         }
     }
