@@ -45,6 +45,13 @@ namespace TelneVia.Tests
             Assert.Equal(9, buffers.Count);
             Assert.All(buffers, b => Assert.True(b.End >= 0, b.Name));
             Assert.Equal(2, File.ReadAllLines(ens160.Logger.CurrentFilePath).Count(l => !l.StartsWith("#")));
+
+            Simulated.Plug("ENS160,ENS160");
+            Assert.True(Simulated.WaitFor(() => devices.Count == 2));
+            service.SelectDeviceInterface(devices[1]);
+            Simulated.Plug("ENS160");
+            Assert.True(Simulated.WaitFor(() => devices.Count == 1));
+            Assert.Same(devices.Single(), service.GetDeviceInterface());
         }
     }
 }

@@ -110,6 +110,7 @@ namespace TelneVia.Ens160Dashboard.Services
       catch (Exception ex)
       {
         Log.Exception(ex);
+        this.InvalidateDeviceInterface();
       }
 
       return this.BridgeInfo.IsInitialized;
@@ -165,7 +166,7 @@ namespace TelneVia.Ens160Dashboard.Services
           {
             if (device != null && this.DeviceInterface != null && this.DeviceInterface.Serial.Equals(device.Serial))
             {
-              this.InvalidateDeviceInterface();
+              this.SelectDeviceInterface(DeviceManager.SharedInstance.Devices.FirstOrDefault());
               break;
             }
           }

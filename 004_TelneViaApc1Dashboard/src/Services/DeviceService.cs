@@ -132,6 +132,7 @@ namespace TelneVia.Apc1Dashboard.Services
             catch (Exception ex)
             {
                 Log.Exception(ex);
+                InvalidateDeviceInterface();
             }
             return BridgeInfo.IsInitialized;
         }
@@ -191,7 +192,7 @@ namespace TelneVia.Apc1Dashboard.Services
                     {
                         if (device != null && DeviceInterface != null && DeviceInterface.Serial.Equals(device.Serial))
                         {
-                            InvalidateDeviceInterface();
+                            SelectDeviceInterface(Apc1.SharedDeviceManager.Devices.FirstOrDefault());
                             break;
                         }
                     }

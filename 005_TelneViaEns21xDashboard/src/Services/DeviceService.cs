@@ -159,6 +159,7 @@ namespace TelneVia.Ens21xDashboard.Services
             catch (Exception ex)
             {
             	Log.Exception(ex);
+            	InvalidateDeviceInterface();
             }
 
 			return BridgeInfo.IsInitialized;
@@ -220,8 +221,8 @@ namespace TelneVia.Ens21xDashboard.Services
                     {
                         if (oldDevice is Ens21x ensDevice && DeviceInterface != null && DeviceInterface.Serial.Equals(ensDevice.Serial))
                         {
-                            // remove subscriptions
-                            InvalidateDeviceInterface();
+                            // remove subscriptions, then take over the next device if one is left
+                            SelectDeviceInterface(Ens21x.SharedDeviceManager.Devices.FirstOrDefault());
                             break;
                         }
                     }

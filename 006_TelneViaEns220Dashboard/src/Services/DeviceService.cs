@@ -148,6 +148,7 @@ namespace TelneVia.Ens220Dashboard.Services
       catch (Exception ex)
       {
         Log.Exception(ex);
+        this.InvalidateDeviceInterface();
       }
 
       return this.BridgeInfo.IsInitialized;
@@ -219,7 +220,7 @@ namespace TelneVia.Ens220Dashboard.Services
           {
             if (d != null && this.DeviceInterface != null && this.DeviceInterface.Serial.Equals(d.Serial))
             {
-              this.InvalidateDeviceInterface();
+              this.SelectDeviceInterface(Ens220.SharedDeviceManager.Devices.FirstOrDefault());
               return;
             }
             else if (d != null && this.DeviceInterface != null)
@@ -228,7 +229,7 @@ namespace TelneVia.Ens220Dashboard.Services
               if (clonedDevice != null && d.RawSerial.Equals(clonedDevice.RawSerial))
               {
                 this.DeviceInterface.CoDevice = null;
-                this.DataCacheService.UpdateCoDeviceState(true);
+                this.DataCacheService.UpdateCoDeviceState(false);
               }
             }
           }
