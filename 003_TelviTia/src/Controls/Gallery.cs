@@ -1137,10 +1137,10 @@ namespace TelviTia.Controls
             {
                 switchPages(offset);
             }
-            else if (page_canvas.Children.Count > 1 && getIndexByOffset(offset) != null)
+            else if (page_canvas.Children.Count > 1 && getIndexByOffset(offset) is int nextIndex)
             {
                 /// Past the first or last page only a circling gallery wraps; otherwise it stays
-                DisplayedPageIndex = getIndexByOffset(offset).Value;
+                DisplayedPageIndex = nextIndex;
                 updatePagePositions(false);
             }
         }

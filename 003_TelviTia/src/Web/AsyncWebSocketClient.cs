@@ -248,9 +248,6 @@ namespace TelviTia.Web
                     {
                         lock (socketLock)
                         {
-                            if (received.Count >= 0 && bufferSize > received.Count)
-                                buffer[received.Count] = 0;
-
                             string tmpstr = new string(chars, 0, decoder.GetChars(buffer, 0, received.Count, chars, 0));
                             if (tmpstr.IndexOf('\0') != -1)
                                 tmpstr = tmpstr.Substring(0, tmpstr.IndexOf('\0'));
