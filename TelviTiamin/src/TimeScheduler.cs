@@ -83,21 +83,21 @@ namespace TelviTia.min
             {
 
                 Thread.Sleep(1);
-                var tar = target;
+                var previous = target;
                 target = ms - sw.Elapsed.TotalMilliseconds;
                 // Exponential filter with weight 0.9 on the old estimate: if Sleep(1) really took
                 // 15.6 ms, 40 becomes 40*0.9 + (15.6-1)*2*0.1 = 38.92. The floor of 10 ms keeps
                 // the estimate from shrinking toward zero.
-                deviation[0] = Math.Max(10.0, deviation[0] * filter + ((tar - target - 1) * 2) * (1 - filter));
+                deviation[0] = Math.Max(10.0, deviation[0] * filter + ((previous - target - 1) * 2) * (1 - filter));
             }
 
             if (target > deviation[1])
             {
 
                 Thread.Yield();
-                var tar = target;
+                var previous = target;
                 target = ms - sw.Elapsed.TotalMilliseconds;
-                deviation[1] = Math.Max(5.0, deviation[1] * filter + ((tar - target - 1) * 2) * (1 - filter));
+                deviation[1] = Math.Max(5.0, deviation[1] * filter + ((previous - target - 1) * 2) * (1 - filter));
             }
 
             while (true)
@@ -113,17 +113,17 @@ namespace TelviTia.min
                 {
 
                     Thread.Sleep(1);
-                    var tar = target;
+                    var previous = target;
                     target = ms - sw.Elapsed.TotalMilliseconds;
-                    deviation[0] = Math.Max(10.0, deviation[0] * filter + ((tar - target - 1) * 2) * (1 - filter));
+                    deviation[0] = Math.Max(10.0, deviation[0] * filter + ((previous - target - 1) * 2) * (1 - filter));
                 }
                 else if (target > deviation[1])
                 {
 
                     Thread.Yield();
-                    var tar = target;
+                    var previous = target;
                     target = ms - sw.Elapsed.TotalMilliseconds;
-                    deviation[1] = Math.Max(5.0, deviation[1] * filter + ((tar - target - 1) * 2) * (1 - filter));
+                    deviation[1] = Math.Max(5.0, deviation[1] * filter + ((previous - target - 1) * 2) * (1 - filter));
                 }
                 else if (target > 0)
                 {

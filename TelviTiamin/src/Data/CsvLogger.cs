@@ -112,7 +112,7 @@ namespace TelviTia.min.Data
         /// Seconds between rows; 0 writes a row on every Update call.
         /// </summary>
         double _Interval;
-        DateTime updateInterval = DateTime.Now;
+        DateTime lastRowTime = DateTime.Now;
 
 
         public double FlushInterval
@@ -163,7 +163,7 @@ namespace TelviTia.min.Data
         protected string textQualifier { get; private set; }
         protected string newline { get; private set; }
 
-        DateTime flushIntervalDT = DateTime.Now;
+        DateTime lastFlushTime = DateTime.Now;
 
         StreamWriter _OutStreamWriter;
         string currentStreamWriterPath;
@@ -288,14 +288,14 @@ namespace TelviTia.min.Data
             // The flag turns true after the first field, so the delimiter goes only between
             // fields. {"a","b"} with ";", qualifier "" and "\n" gives a;b followed by a newline,
             // and an empty row gives only the newline.
-            bool first = false;
+            bool afterFirst = false;
             foreach (var field in row)
             {
-                if (first)
+                if (afterFirst)
                 {
                     stb.Append(delimiter);
                 }
-                else first = true;
+                else afterFirst = true;
                 stb.Append($"{textQualifier}{field}{textQualifier}");
             }
 
@@ -317,9 +317,9 @@ namespace TelviTia.min.Data
 
                 // The timer starts at construction and must be strictly exceeded: with Interval 1,
                 // calls at 0.5 s and 1.2 s write once, at 1.2 s.
-                if ((now - updateInterval).TotalSeconds > Interval)
+                if ((now - lastRowTime).TotalSeconds > Interval)
                 {
-                    updateInterval = now;
+                    lastRowTime = now;
                     OutStreamWriter.Write(Format(Row()));
                 }
             }
@@ -328,9 +328,9 @@ namespace TelviTia.min.Data
             {
                 DateTime flushNow = DateTime.Now;
 
-                if ((flushNow - flushIntervalDT).TotalSeconds > FlushInterval)
+                if ((flushNow - lastFlushTime).TotalSeconds > FlushInterval)
                 {
-                    flushIntervalDT = flushNow;
+                    lastFlushTime = flushNow;
                     Flush();
                 }
             }

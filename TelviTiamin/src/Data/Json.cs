@@ -66,7 +66,7 @@ namespace TelviTia.min.Data
 
             public override IDictionary<string, object> Serialize(object obj, JavaScriptSerializer serializer)
             {
-                var jsonExample = new Dictionary<string, object>();
+                var nonNullProperties = new Dictionary<string, object>();
 
                 // Reads public properties through reflection and skips those marked ScriptIgnore
                 // and those whose value is null; the serializer then serializes the dictionary's
@@ -79,11 +79,11 @@ namespace TelviTia.min.Data
 
                     if (value != null && !ignore)
                     {
-                        jsonExample.Add(property.Name, value);
+                        nonNullProperties.Add(property.Name, value);
                     }
                 }
 
-                return jsonExample;
+                return nonNullProperties;
             }
 
             public override IEnumerable<Type> SupportedTypes

@@ -11,7 +11,7 @@ namespace TelviTia.min.Data
     {
         private bool InternalUpdate()
         {
-            lock (bufferSemaphore)
+            lock (bufferLock)
             {
                 object raw = target.GetType().GetProperty(property)?.GetValue(target);
                 if (raw == null) return false;

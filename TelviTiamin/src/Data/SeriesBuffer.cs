@@ -129,7 +129,7 @@ namespace TelviTia.min.Data
             OnPropertyChanged(nameof(MaxValue));
         }
 
-        protected readonly object bufferSemaphore = new object();
+        protected readonly object bufferLock = new object();
 
         public void Start()
         {
