@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using System.Windows;
 
 using TelviTia.min.Data;
-using TelneVia.Devices.Apc1;
-using System.Windows.Controls.Primitives;
 using System.Reflection;
 
 namespace TelneVia.Devices.Apc1
@@ -22,7 +19,7 @@ namespace TelneVia.Devices.Apc1
 
             this.Name = "Apc1";
             this.uuid = GenUuid();
-            this.FolderPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal).ToString(), "#Apc1Dashboard");
+            this.FolderPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "#Apc1Dashboard");
         }
 
         #region Metadata
