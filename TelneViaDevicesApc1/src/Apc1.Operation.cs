@@ -5,15 +5,15 @@ namespace TelneVia.Devices.Apc1
 {
     public partial class Apc1 : Chip
     {
-        private OperatingMode opmodeTempState = OperatingMode.STANDARD;
+        private OperatingMode opModeBeforeMeasurement = OperatingMode.STANDARD;
 
         public Apc1(IOReadWrite device) : base(device)
         {
             Inited = false;            
-            var tmp = device != null ? device.ReadSerialNumber() : "DUMMY";
-            tmp = tmp.Replace('\\', '_');
-            tmp = tmp.Replace('&', '_');
-            Serial = tmp;
+            var serial = device != null ? device.ReadSerialNumber() : "DUMMY";
+            serial = serial.Replace('\\', '_');
+            serial = serial.Replace('&', '_');
+            Serial = serial;
             Logger = new MeasurementLogger(this);
 
             Connect("TemperatureCelsius", "T_comp");
@@ -53,8 +53,8 @@ namespace TelneVia.Devices.Apc1
                 var result = Invoke(Command.ReadSensorVersion, CommandResponse.SensorVersionLength);
                 if (ValidateChecksum(result))
                 {                    
-                    UniqueDeviceId = result.ToUInt64((int)SensorVersionResultAddress.UID);
-                    FirmwareVersion = result.ToUInt16((int)SensorVersionResultAddress.FirmwareVersion).ToString();
+                    UniqueDeviceId = result.ToUInt64(SensorVersionResultAddress.UID);
+                    FirmwareVersion = result.ToUInt16(SensorVersionResultAddress.FirmwareVersion).ToString();
                     IODeviceSerial = device.ReadSerialNumber();
                     SensorSerial = UniqueDeviceId.ToString("X");
                     Serial = SensorSerial;
@@ -154,8 +154,8 @@ namespace TelneVia.Devices.Apc1
 
             if (data != null
                 && (data.Length >= CommandResponse.Length)
-                && (data[CommandResponse.StartByteAddress1] == 0x42)
-                && (data[CommandResponse.StartByteAddress2] == 0x4D)                                
+                && (data[CommandResponse.StartByteAddress1] == CommandStructure.StartByte1)
+                && (data[CommandResponse.StartByteAddress2] == CommandStructure.StartByte2)                                
                 && (data[CommandResponse.CommandAddress] == (byte)command)
                 && (data[CommandResponse.DataAddress] == ((byte)param)))
             {
@@ -171,8 +171,8 @@ namespace TelneVia.Devices.Apc1
 
             if (data != null && (data.Length == CommandResponse.MeasurementLength))
             {
-                if ((data[CommandResponse.StartByteAddress1] == 0x42)
-                && (data[CommandResponse.StartByteAddress2] == 0x4D)
+                if ((data[CommandResponse.StartByteAddress1] == CommandStructure.StartByte1)
+                && (data[CommandResponse.StartByteAddress2] == CommandStructure.StartByte2)
                   && (data[CommandResponse.FrameLengthAddressL] == CommandResponse.MeasurementDataLength))
                 {
                     result = ValidateChecksum(data);
@@ -241,7 +241,7 @@ namespace TelneVia.Devices.Apc1
         public bool SetOperatingMode(OperatingMode m, bool force=false)
         {
             var result = false;
-            var healthCheck = (OpMode == OperatingMode.STANDARD) ? true : false;
+            var healthCheck = OpMode == OperatingMode.STANDARD;
             lock (deviceSemaphore)
             {
                 if (OpMode != m || force)
@@ -601,21 +601,8 @@ namespace TelneVia.Devices.Apc1
             }
         }
 
-        private double _RS0;
-        public double RS1
-        {
-            get
-            {
-                return _RS0;
-            }
-            internal set
-            {
-                SetProperty(ref _RS0, value);
-            }
-        }
-
         private double _RS1;
-        public double RS2
+        public double RS1
         {
             get
             {
@@ -628,7 +615,7 @@ namespace TelneVia.Devices.Apc1
         }
 
         private double _RS2;
-        public double RS3
+        public double RS2
         {
             get
             {
@@ -641,7 +628,7 @@ namespace TelneVia.Devices.Apc1
         }
 
         private double _RS3;
-        public double RS4
+        public double RS3
         {
             get
             {
@@ -650,6 +637,19 @@ namespace TelneVia.Devices.Apc1
             internal set
             {
                 SetProperty(ref _RS3, value);
+            }
+        }
+
+        private double _RS4;
+        public double RS4
+        {
+            get
+            {
+                return _RS4;
+            }
+            internal set
+            {
+                SetProperty(ref _RS4, value);
             }
         }
 
@@ -727,7 +727,7 @@ namespace TelneVia.Devices.Apc1
             Logger.Start();
             
             Clear();
-            opmodeTempState = OpMode;
+            opModeBeforeMeasurement = OpMode;
             SetOperatingMode(OperatingMode.STANDARD, true);
 
             base.StartMeasurement(updateInternal, targetInterval, highAccruacy);
@@ -740,7 +740,7 @@ namespace TelneVia.Devices.Apc1
             base.StopMeasurement();
             Logger.Stop();
             Clear();
-            SetOperatingMode(opmodeTempState);
+            SetOperatingMode(opModeBeforeMeasurement);
         }
 
         protected override bool InternalMeasurementUpdate(out double sync)
@@ -780,10 +780,10 @@ namespace TelneVia.Devices.Apc1
                 RH_comp = data.ToUInt16(MeasurementResultAddress.RH_comp) * 0.1;
                 T_raw = data.ToUInt16(MeasurementResultAddress.T_raw) * 0.1;
                 RH_raw = data.ToUInt16(MeasurementResultAddress.RH_raw) * 0.1;
-                RS1 = data.ToUInt32(MeasurementResultAddress.RS0);
-                RS2 = data.ToUInt32(MeasurementResultAddress.RS1);
-                RS3 = data.ToUInt32(MeasurementResultAddress.RS2);
-                RS4 = data.ToUInt32(MeasurementResultAddress.RS3);
+                RS1 = data.ToUInt32(MeasurementResultAddress.RS1);
+                RS2 = data.ToUInt32(MeasurementResultAddress.RS2);
+                RS3 = data.ToUInt32(MeasurementResultAddress.RS3);
+                RS4 = data.ToUInt32(MeasurementResultAddress.RS4);
                 AQI = (AirQualityIndex_UBA)data[MeasurementResultAddress.AQI];
                 FirmwareVersion = data[MeasurementResultAddress.FirmwareVersion].ToString();
                 Error = (ErrorCode)data[MeasurementResultAddress.ErrorCode];

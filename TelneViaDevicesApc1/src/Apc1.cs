@@ -10,7 +10,7 @@ namespace TelneVia.Devices.Apc1
     public partial class Apc1 : Chip
     {
 
-        #region Singelton handling
+        #region Singleton handling
 
         private static readonly Lazy<DeviceManager> _SharedDeviceManager = new Lazy<DeviceManager>(() => { return new DeviceManager(); });
         public static Apc1.DeviceManager SharedDeviceManager
@@ -82,10 +82,10 @@ namespace TelneVia.Devices.Apc1
             public static readonly byte RH_comp = 36;
             public static readonly byte T_raw = 38;
             public static readonly byte RH_raw = 40;
-            public static readonly byte RS0 = 42;
-            public static readonly byte RS1 = 46;
-            public static readonly byte RS2 = 50;
-            public static readonly byte RS3 = 54;
+            public static readonly byte RS1 = 42;
+            public static readonly byte RS2 = 46;
+            public static readonly byte RS3 = 50;
+            public static readonly byte RS4 = 54;
             public static readonly byte AQI = 58;
             public static readonly byte FirmwareVersion = 60;
             public static readonly byte ErrorCode = 61;
@@ -113,7 +113,7 @@ namespace TelneVia.Devices.Apc1
             {
                 Command = (byte)command;
                 Param = param;                
-                Checksum = (ushort)(0x42 + 0x4D + Command + Param);
+                Checksum = (ushort)(StartByte1 + StartByte2 + Command + Param);
             }
 
             public CommandStructure(CommandAddress command): this(command, (ushort)0) { }
