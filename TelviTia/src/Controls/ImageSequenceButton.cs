@@ -81,7 +81,7 @@ namespace TelviTia.Controls
 
         protected DispatcherTimer animationTimer = new DispatcherTimer(DispatcherPriority.Render);
         protected List<BitmapSource> imageSequence = new List<BitmapSource>();
-        protected int currentIndex = new int();
+        protected int currentIndex = 0;
         protected Image image;
 
         #endregion

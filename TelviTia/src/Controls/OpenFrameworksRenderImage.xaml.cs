@@ -529,8 +529,8 @@ namespace TelviTia.Controls
                 // Every mouse handler follows this pattern. It scales the position, then calls the
                 // engine in an inner try that reports a missing library. An outer catch shows a
                 // shorter dialog for any other error.
-                int x = (int)ConvertToOFDimX(e.GetPosition(TargetImage).X);
-                int y = (int)ConvertToOFDimY(e.GetPosition(TargetImage).Y);
+                int x = ConvertToOFDimX(e.GetPosition(TargetImage).X);
+                int y = ConvertToOFDimY(e.GetPosition(TargetImage).Y);
 
 
                 try
@@ -555,8 +555,8 @@ namespace TelviTia.Controls
         {
             try
             {
-                int x = (int)ConvertToOFDimX(e.GetPosition(TargetImage).X);
-                int y = (int)ConvertToOFDimY(e.GetPosition(TargetImage).Y);
+                int x = ConvertToOFDimX(e.GetPosition(TargetImage).X);
+                int y = ConvertToOFDimY(e.GetPosition(TargetImage).Y);
 
 
                 try
@@ -581,8 +581,8 @@ namespace TelviTia.Controls
         {
             try
             {
-                int x = (int)ConvertToOFDimX(e.GetPosition(TargetImage).X);
-                int y = (int)ConvertToOFDimY(e.GetPosition(TargetImage).Y);
+                int x = ConvertToOFDimX(e.GetPosition(TargetImage).X);
+                int y = ConvertToOFDimY(e.GetPosition(TargetImage).Y);
 
                 try
                 {
@@ -606,8 +606,8 @@ namespace TelviTia.Controls
         {
             try
             {
-                int x = (int)ConvertToOFDimX(e.GetPosition(TargetImage).X);
-                int y = (int)ConvertToOFDimY(e.GetPosition(TargetImage).Y);
+                int x = ConvertToOFDimX(e.GetPosition(TargetImage).X);
+                int y = ConvertToOFDimY(e.GetPosition(TargetImage).Y);
 
                 try
                 {
@@ -633,8 +633,8 @@ namespace TelviTia.Controls
         {
             try
             {
-                int x = (int)ConvertToOFDimX(e.GetPosition(TargetImage).X);
-                int y = (int)ConvertToOFDimY(e.GetPosition(TargetImage).Y);
+                int x = ConvertToOFDimX(e.GetPosition(TargetImage).X);
+                int y = ConvertToOFDimY(e.GetPosition(TargetImage).Y);
 
                 try
                 {
@@ -659,8 +659,8 @@ namespace TelviTia.Controls
         {
             try
             {
-                int x = (int)ConvertToOFDimX(e.GetPosition(TargetImage).X);
-                int y = (int)ConvertToOFDimY(e.GetPosition(TargetImage).Y);
+                int x = ConvertToOFDimX(e.GetPosition(TargetImage).X);
+                int y = ConvertToOFDimY(e.GetPosition(TargetImage).Y);
 
                 try
                 {
@@ -687,8 +687,8 @@ namespace TelviTia.Controls
             try
             {
 
-                int x = (int)ConvertToOFDimX(e.GetPosition(TargetImage).X);
-                int y = (int)ConvertToOFDimY(e.GetPosition(TargetImage).Y);
+                int x = ConvertToOFDimX(e.GetPosition(TargetImage).X);
+                int y = ConvertToOFDimY(e.GetPosition(TargetImage).Y);
 
                 try
                 {
