@@ -25,13 +25,13 @@ namespace TelneVia.Ens160Dashboard.Converters
 						items.Add(new TextBlock()
 						{
 							Text = t[0].Trim(),
-							FontSize = (double)16.0,
+							FontSize = 16.0,
 							Margin = new Thickness(0, 20, 0, 10)
 						});
 						items.Add(new TextBlock()
 						{
 							Text = t.Length == 2 ? t[1].Trim() : "",
-							FontSize = (double)11.0
+							FontSize = 11.0
 						});
 					}
 					else
@@ -39,7 +39,7 @@ namespace TelneVia.Ens160Dashboard.Converters
 						items.Add(new TextBlock()
 						{
 							Text = token.Trim(),
-							FontSize = (double)11.0
+							FontSize = 11.0
 						});
 					}
 				}

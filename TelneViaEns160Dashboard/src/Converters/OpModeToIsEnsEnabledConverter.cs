@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using System.Windows.Media.Media3D;
 using static TelneVia.Usb.Hid.ENS160;
 
 namespace TelneVia.Ens160Dashboard.Converters
@@ -12,10 +11,7 @@ namespace TelneVia.Ens160Dashboard.Converters
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
 
-            var vis_enabled = Visibility.Visible;
-            var vis_disabled = Visibility.Collapsed;
-
-            return ((bool)base.Convert(value, targetType, parameter, culture) ? vis_enabled : vis_disabled);
+            return ((bool)base.Convert(value, targetType, parameter, culture) ? Visibility.Visible : Visibility.Collapsed);
         }
 
         public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
