@@ -16,8 +16,8 @@ namespace TelneVia.Apc1Dashboard.Converters
             var brushColor =
                 isForegroundUsed ? Colors.Transparent : Color.FromRgb(157, 157, 157);
 
-            var color39_66_56 = Color.FromRgb(39, 66, 56);
-            var colorFF_FF_FF = Colors.White;
+            var colorGood = Color.FromRgb(39, 66, 56);
+            var colorWarning = Colors.White;
 
             if (value is Apc1.AirQualityIndex_UBA airQuality)
             {
@@ -25,23 +25,23 @@ namespace TelneVia.Apc1Dashboard.Converters
                 {
                     case 1:
                         brushColor =
-                            isForegroundUsed ? color39_66_56 : Color.FromRgb(135, 222, 255);
+                            isForegroundUsed ? colorGood : Color.FromRgb(135, 222, 255);
                         break;
                     case 2:
                         brushColor =
-                            isForegroundUsed ? color39_66_56 : Color.FromRgb(144, 238, 144);
+                            isForegroundUsed ? colorGood : Color.FromRgb(144, 238, 144);
                         break;
                     case 3:
                         brushColor =
-                            isForegroundUsed ? color39_66_56 : Color.FromRgb(254, 215, 0);
+                            isForegroundUsed ? colorGood : Color.FromRgb(254, 215, 0);
                         break;
                     case 4:
                         brushColor =
-                            isForegroundUsed ? color39_66_56 : Color.FromRgb(255, 160, 0);
+                            isForegroundUsed ? colorGood : Color.FromRgb(255, 160, 0);
                         break;
                     case 5:
                         brushColor =
-                            isForegroundUsed ? colorFF_FF_FF : Color.FromRgb(255, 79, 79);
+                            isForegroundUsed ? colorWarning : Color.FromRgb(255, 79, 79);
                         break;
                 }
             }

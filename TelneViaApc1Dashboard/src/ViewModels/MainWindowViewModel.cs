@@ -72,11 +72,11 @@ namespace TelneVia.Apc1Dashboard.ViewModels
             set => SetProperty(ref enableGraphMouseTracking, value);
         }
 
-        private bool enableGrapAutoFit = true;
+        private bool enableGraphAutoFit = true;
         public bool EnableGraphAutoFit
         {
-            get => enableGrapAutoFit;
-            set => SetProperty(ref enableGrapAutoFit, value);
+            get => enableGraphAutoFit;
+            set => SetProperty(ref enableGraphAutoFit, value);
         }
 
         private AbscissaType graphAbscissaType;

@@ -122,11 +122,9 @@ namespace TelneVia.Apc1Dashboard.ViewModels
             // flag once per second, so completion is noticed up to a second late.
             await Task.Run(() =>
             {
-                int i = 1000;
                 while (!UpdateFinished)
                 {
                     System.Threading.Thread.Sleep(1000);
-                    i--;
                 }
             });
         }
