@@ -125,11 +125,11 @@ namespace TelneVia.Ens160Dashboard.ViewModels
             set => SetProperty(ref enableGraphMouseTracking, value);
         }
 
-        private bool enableGrapAutoFit = true;
+        private bool enableGraphAutoFit = true;
         public bool EnableGraphAutoFit
         {
-            get => enableGrapAutoFit;
-            set => SetProperty(ref enableGrapAutoFit, value);
+            get => enableGraphAutoFit;
+            set => SetProperty(ref enableGraphAutoFit, value);
         }
 
         public AbscissaType GraphAbscissaType
