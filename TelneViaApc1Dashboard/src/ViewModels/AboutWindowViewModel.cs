@@ -61,7 +61,7 @@ namespace TelneVia.Apc1Dashboard.ViewModels
             get
             {
                 // Works the same way as the licence command, but for the release notes file.
-                return openReleaseNotesCommand ?? (openReleaseNotesCommand = new DelegateCommand(ExecuteOpenReleaseNotesCommandCommand,
+                return openReleaseNotesCommand ?? (openReleaseNotesCommand = new DelegateCommand(ExecuteOpenReleaseNotesCommand,
                     () => { return File.Exists(releaseNotesPath); }));
             }
         }
@@ -101,7 +101,7 @@ namespace TelneVia.Apc1Dashboard.ViewModels
             }
         }
 
-        private void ExecuteOpenReleaseNotesCommandCommand()
+        private void ExecuteOpenReleaseNotesCommand()
         {
             if (File.Exists(releaseNotesPath))
             {
