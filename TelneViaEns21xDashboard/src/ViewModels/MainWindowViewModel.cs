@@ -76,8 +76,8 @@ namespace TelneVia.Ens21xDashboard.ViewModels
 
         public bool EnableGraphAutoFit
         {
-            get => enableGrapAutoFit;
-            set => SetProperty(ref enableGrapAutoFit, value);
+            get => enableGraphAutoFit;
+            set => SetProperty(ref enableGraphAutoFit, value);
         }
 
         public AbscissaType GraphAbscissaType
@@ -141,7 +141,7 @@ namespace TelneVia.Ens21xDashboard.ViewModels
 
         #region "Constructor"
 
-        bool enableGrapAutoFit = true;
+        bool enableGraphAutoFit = true;
 
         public MainWindowViewModel(IAssemblyInfoService assemblyInfoService, IHelpService helpService, IDeviceService deviceService, IDataCacheService dataCacheService, INotificationService notificationService, IDialogService dialogService, IWindowService windowService) : base(assemblyInfoService, helpService, notificationService, dialogService, deviceService)
         {
