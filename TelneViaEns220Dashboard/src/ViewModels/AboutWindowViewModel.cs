@@ -26,7 +26,7 @@ namespace TelneVia.Ens220Dashboard.ViewModels
 
         public DelegateCommand OpenReleaseNotesCommand => openReleaseNotesCommand ??
                                                         (openReleaseNotesCommand = new DelegateCommand(
-                                                            ExecuteOpenReleaseNotesCommandCommand, () => File.Exists(releaseNotesPath)));        
+                                                            ExecuteOpenReleaseNotesCommand, () => File.Exists(releaseNotesPath)));        
 
         public DelegateCommand<string> OpenWebLinkCommand => openWebLinkCommand ??
                                                       (openWebLinkCommand = new DelegateCommand<string>(
@@ -44,7 +44,7 @@ namespace TelneVia.Ens220Dashboard.ViewModels
                 Process.Start(new ProcessStartInfo(licensePath));
         }
 
-        private void ExecuteOpenReleaseNotesCommandCommand()
+        private void ExecuteOpenReleaseNotesCommand()
         {
             if (File.Exists(releaseNotesPath))
                 Process.Start(new ProcessStartInfo(releaseNotesPath));

@@ -77,12 +77,12 @@ namespace TelneVia.Ens220Dashboard.ViewModels
             set { SetProperty(ref enableGraphMouseTracking, value); }
         }
 
-        private bool enableGrapAutoFit = true;
+        private bool enableGraphAutoFit = true;
 
         public bool EnableGraphAutoFit
         {
-            get { return enableGrapAutoFit; }
-            set { SetProperty(ref enableGrapAutoFit, value); }
+            get { return enableGraphAutoFit; }
+            set { SetProperty(ref enableGraphAutoFit, value); }
         }
 
         private AbscissaType graphAbscissaType;
