@@ -90,8 +90,8 @@ namespace TelviTia.Shepherd
                     data = new Dictionary<string, object>()
                 };
                 // Serialize
-                JavaScriptSerializer js_ = new JavaScriptSerializer();
-                string jsonShutdownMessage = js_.Serialize(structShutdownMessage);
+                JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
+                string jsonShutdownMessage = jsSerializer.Serialize(structShutdownMessage);
                 // send
                 ShepherdLib.SendToShepherdClient(jsonShutdownMessage);
             }

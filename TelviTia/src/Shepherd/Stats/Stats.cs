@@ -84,8 +84,8 @@ namespace TelviTia.Shepherd.Stats
                     };
 
                     // Serialize
-                    JavaScriptSerializer js_ = new JavaScriptSerializer();
-                    string jsonStats = js_.Serialize(structStats);
+                    JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
+                    string jsonStats = jsSerializer.Serialize(structStats);
 
                     // send
                     ShepherdLib.SendToShepherdClient(jsonStats);
